@@ -339,12 +339,12 @@ namespace com.garravan.Client.Encryption
                 this.EncryptionOptions == XmlRsaEncryptionOptions.UseClientKey)
             {
                 // Use the server key
-                rsaKey = this.EncryptionKey.ServerKeys;
+                rsaKey = this.EncryptionKey.GetServerKey();
             }
             else
             {
                 // Use the client key
-                rsaKey = this.EncryptionKey.ClientKeys;
+                rsaKey = this.EncryptionKey.GetClientKey();
             }
 
             try
@@ -376,12 +376,12 @@ namespace com.garravan.Client.Encryption
             if (this.SignatureOptions == XmlRsaSignatureOptions.EncryptionDefault)
             {
                 // Use the server key
-                rsaKey = this.EncryptionKey.ServerKeys;
+                rsaKey = this.EncryptionKey.GetServerKey();
             }
             else
             {
                 // Use the client key
-                rsaKey = this.EncryptionKey.ClientKeys;
+                rsaKey = this.EncryptionKey.GetClientKey();
             }
 
             try
@@ -393,11 +393,11 @@ namespace com.garravan.Client.Encryption
                     XmlDocument roundTrip = new XmlDocument();
                     roundTrip.LoadXml(doc.OuterXml);
 
-                    if (!this.EncryptionKey.ServerKeys.VerifyXmlDocument(doc))
+                    if (!this.EncryptionKey.GetServerKey().VerifyXmlDocument(doc))
                     {
                         // try it with the other key
                         doc = roundTrip;
-                        if (!this.EncryptionKey.ClientKeys.VerifyXmlDocument(doc))
+                        if (!this.EncryptionKey.GetClientKey().VerifyXmlDocument(doc))
                         {
                             // signature didn't verify
                             this.LastError = new LicenseError(9005);
@@ -553,12 +553,12 @@ namespace com.garravan.Client.Encryption
                 this.EncryptionOptions == XmlRsaEncryptionOptions.UseServerKey)
             {
                 // Use the client key
-                rsaKey = this.EncryptionKey.ClientKeys;
+                rsaKey = this.EncryptionKey.GetClientKey();
             }
             else
             {
                 // Use the server key
-                rsaKey = this.EncryptionKey.ServerKeys;
+                rsaKey = this.EncryptionKey.GetServerKey();
             }
 
             try
@@ -607,12 +607,12 @@ namespace com.garravan.Client.Encryption
                 // with the server keys.
                 if (this.SignatureOptions == XmlRsaSignatureOptions.DecryptionDefault)
                 {
-                    this.EncryptionKey.ClientKeys.SignXmlDocument(ref doc);
+                    this.EncryptionKey.GetClientKey().SignXmlDocument(ref doc);
                     return true;
                 }
                 else
                 {
-                    this.EncryptionKey.ServerKeys.SignXmlDocument(ref doc);
+                    this.EncryptionKey.GetServerKey().SignXmlDocument(ref doc);
                     return true;
                 }
             }

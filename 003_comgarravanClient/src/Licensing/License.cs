@@ -1788,14 +1788,14 @@ namespace com.garravan.Client.Licensing
 			m_identifierAlgorithms = identifierAlgorithms;
 
 			// The runtime type is checked, so only WritableLicense instances, including its
-			// subclasses, switch the five child objects with method_1(true).
+			// subclasses, switch the five child objects to writable.
 			if (this is WritableLicense)
 			{
-				Author.method_1(true);
-				Customer.method_1(true);
-				Distributor.method_1(true);
-				Product.method_1(true);
-				ProductOption.method_1(true);
+				Author.SetWritable(true);
+				Customer.SetWritable(true);
+				Distributor.SetWritable(true);
+				Product.SetWritable(true);
+				ProductOption.SetWritable(true);
 			}
 
 			// This runs last because it needs m_identifierAlgorithms to have been assigned above.
@@ -2699,8 +2699,8 @@ namespace com.garravan.Client.Licensing
 			{
 				// Setting the ID rebuilds the key from the new ID and the existing key's other two
 				// parts. Any error state on the old key object is discarded with it.
-				m_encryptionKey = new AuthorEncryptionKey(value, m_encryptionKey.method_0(),
-					m_encryptionKey.method_1());
+				m_encryptionKey = new AuthorEncryptionKey(value, m_encryptionKey.GetClientKey(),
+					m_encryptionKey.GetServerKey());
 			}
 		}
 

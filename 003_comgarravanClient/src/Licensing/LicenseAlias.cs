@@ -91,7 +91,7 @@ namespace com.garravan.Client.Licensing
             {
                 try
                 {
-                    _rsa_helper = encryptionKey.method_0();
+                    _rsa_helper = encryptionKey.GetClientKey();
                 }
                 catch (Exception exception)
                 {

@@ -173,7 +173,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return address1; }
 #pragma warning restore 612
-            set { OnChanging(); address1 = value; }
+            set { VerifyCanSetPropertyValue(); address1 = value; }
         }
 
         public string Address2
@@ -181,7 +181,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return address2; }
 #pragma warning restore 612
-            set { OnChanging(); address2 = value; }
+            set { VerifyCanSetPropertyValue(); address2 = value; }
         }
 
         public string City
@@ -189,7 +189,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return city; }
 #pragma warning restore 612
-            set { OnChanging(); city = value; }
+            set { VerifyCanSetPropertyValue(); city = value; }
         }
 
         public string CompanyName
@@ -197,7 +197,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return companyName; }
 #pragma warning restore 612
-            set { OnChanging(); companyName = value; }
+            set { VerifyCanSetPropertyValue(); companyName = value; }
         }
 
         public string Country
@@ -205,7 +205,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return country; }
 #pragma warning restore 612
-            set { OnChanging(); country = value; }
+            set { VerifyCanSetPropertyValue(); country = value; }
         }
 
         public int CustomerID
@@ -213,7 +213,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return customerId; }
 #pragma warning restore 612
-            set { OnChanging(); customerId = value; }
+            set { VerifyCanSetPropertyValue(); customerId = value; }
         }
 
         public string Email
@@ -221,7 +221,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return email; }
 #pragma warning restore 612
-            set { OnChanging(); email = value; }
+            set { VerifyCanSetPropertyValue(); email = value; }
         }
 
         public bool ExcludeFromAll
@@ -229,7 +229,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return excludeFromAll; }
 #pragma warning restore 612
-            set { OnChanging(); excludeFromAll = value; }
+            set { VerifyCanSetPropertyValue(); excludeFromAll = value; }
         }
 
         public string Fax
@@ -237,7 +237,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return fax; }
 #pragma warning restore 612
-            set { OnChanging(); fax = value; }
+            set { VerifyCanSetPropertyValue(); fax = value; }
         }
 
         public string FirstName
@@ -245,7 +245,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return firstName; }
 #pragma warning restore 612
-            set { OnChanging(); firstName = value; }
+            set { VerifyCanSetPropertyValue(); firstName = value; }
         }
 
         public string LastName
@@ -253,7 +253,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return lastName; }
 #pragma warning restore 612
-            set { OnChanging(); lastName = value; }
+            set { VerifyCanSetPropertyValue(); lastName = value; }
         }
 
         public bool NotifyPartners
@@ -261,7 +261,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return notifyPartners; }
 #pragma warning restore 612
-            set { OnChanging(); notifyPartners = value; }
+            set { VerifyCanSetPropertyValue(); notifyPartners = value; }
         }
 
         public bool NotifyProducts
@@ -269,7 +269,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return notifyProducts; }
 #pragma warning restore 612
-            set { OnChanging(); notifyProducts = value; }
+            set { VerifyCanSetPropertyValue(); notifyProducts = value; }
         }
 
         public string Phone
@@ -277,7 +277,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return phone; }
 #pragma warning restore 612
-            set { OnChanging(); phone = value; }
+            set { VerifyCanSetPropertyValue(); phone = value; }
         }
 
         public string PostalCode
@@ -285,7 +285,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return postalCode; }
 #pragma warning restore 612
-            set { OnChanging(); postalCode = value; }
+            set { VerifyCanSetPropertyValue(); postalCode = value; }
         }
 
         public string StateProvince
@@ -293,7 +293,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return stateProvince; }
 #pragma warning restore 612
-            set { OnChanging(); stateProvince = value; }
+            set { VerifyCanSetPropertyValue(); stateProvince = value; }
         }
 
         /// <summary>
@@ -304,7 +304,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return unregistered; }
 #pragma warning restore 612
-            set { OnChanging(); unregistered = value; }
+            set { VerifyCanSetPropertyValue(); unregistered = value; }
         }
     }
 }

@@ -122,7 +122,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return address1; }
 #pragma warning restore 612
-            set { OnChanging(); address1 = value; }
+            set { VerifyCanSetPropertyValue(); address1 = value; }
         }
 
         public string Address2
@@ -130,7 +130,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return address2; }
 #pragma warning restore 612
-            set { OnChanging(); address2 = value; }
+            set { VerifyCanSetPropertyValue(); address2 = value; }
         }
 
         public string Address3
@@ -138,7 +138,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return address3; }
 #pragma warning restore 612
-            set { OnChanging(); address3 = value; }
+            set { VerifyCanSetPropertyValue(); address3 = value; }
         }
 
         public string CompanyName
@@ -146,7 +146,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return companyName; }
 #pragma warning restore 612
-            set { OnChanging(); companyName = value; }
+            set { VerifyCanSetPropertyValue(); companyName = value; }
         }
 
         public string Country
@@ -154,7 +154,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return country; }
 #pragma warning restore 612
-            set { OnChanging(); country = value; }
+            set { VerifyCanSetPropertyValue(); country = value; }
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return distributorId; }
 #pragma warning restore 612
-            set { OnChanging(); distributorId = value; }
+            set { VerifyCanSetPropertyValue(); distributorId = value; }
         }
 
         public string Email
@@ -174,7 +174,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return email; }
 #pragma warning restore 612
-            set { OnChanging(); email = value; }
+            set { VerifyCanSetPropertyValue(); email = value; }
         }
 
         public string Phone
@@ -182,7 +182,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return phone; }
 #pragma warning restore 612
-            set { OnChanging(); phone = value; }
+            set { VerifyCanSetPropertyValue(); phone = value; }
         }
 
         public string Type
@@ -190,7 +190,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return type; }
 #pragma warning restore 612
-            set { OnChanging(); type = value; }
+            set { VerifyCanSetPropertyValue(); type = value; }
         }
 
         public string WebSite
@@ -198,7 +198,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return webSite; }
 #pragma warning restore 612
-            set { OnChanging(); webSite = value; }
+            set { VerifyCanSetPropertyValue(); webSite = value; }
         }
     }
 }

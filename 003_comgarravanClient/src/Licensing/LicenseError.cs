@@ -5,7 +5,7 @@ namespace com.garravan.Client.Licensing
     /// <summary>
     /// The LicenseError class which contains information related to an error.
     /// </summary>
-    public class LicenseError
+    public partial class LicenseError
     {
         // Error type constants
         public const int ERROR_NONE = 0;

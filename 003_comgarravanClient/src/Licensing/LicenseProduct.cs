@@ -83,7 +83,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return customData; }
 #pragma warning restore 612
-            set { OnChanging(); customData = value; }
+            set { VerifyCanSetPropertyValue(); customData = value; }
         }
 
         public int ProductID
@@ -91,7 +91,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return productId; }
 #pragma warning restore 612
-            set { OnChanging(); productId = value; }
+            set { VerifyCanSetPropertyValue(); productId = value; }
         }
 
         public string ProductName
@@ -99,7 +99,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return productName; }
 #pragma warning restore 612
-            set { OnChanging(); productName = value; }
+            set { VerifyCanSetPropertyValue(); productName = value; }
         }
     }
 }

@@ -141,7 +141,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return customData; }
 #pragma warning restore 612
-            set { OnChanging(); customData = value; }
+            set { VerifyCanSetPropertyValue(); customData = value; }
         }
 
         public string OptionName
@@ -149,7 +149,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return optionName; }
 #pragma warning restore 612
-            set { OnChanging(); optionName = value; }
+            set { VerifyCanSetPropertyValue(); optionName = value; }
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return ParseOptionType(optionType); }
 #pragma warning restore 612
-            set { OnChanging(); optionType = GetOptionTypeString(value); }
+            set { VerifyCanSetPropertyValue(); optionType = GetOptionTypeString(value); }
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return optionType; }
 #pragma warning restore 612
-            set { OnChanging(); optionType = value; }
+            set { VerifyCanSetPropertyValue(); optionType = value; }
         }
 
         public int ProdOptionID
@@ -181,7 +181,7 @@ namespace com.garravan.Client.Licensing
 #pragma warning disable 612
             get { return prodOptionId; }
 #pragma warning restore 612
-            set { OnChanging(); prodOptionId = value; }
+            set { VerifyCanSetPropertyValue(); prodOptionId = value; }
         }
 
         public enum ProductOptionType

@@ -285,16 +285,6 @@ namespace com.garravan.Client.Licensing
 				// Load the other properties.
 				bool success = base.initializeFromXml(xml);
 
-                // Get rid of the cache so we wont have to recreate them with every request (if not already there)
-                this.Author.ClearCache(true);
-                // The caches are cleared whether the base load succeeded or not, so stale author,
-                // customer, distributor, product and option data is not kept after a failed
-                // reload.
-                this.Customer.ClearCache(true);
-                this.Distributor.ClearCache(true);
-                this.Product.ClearCache(true);
-                this.ProductOption.ClearCache(true);
-
 				// Return the success.
 				return success;
 			}
@@ -758,8 +748,8 @@ namespace com.garravan.Client.Licensing
         /// </summary>
         public override int LicenseCounter
         {
-            get { return this.licenseCounter; }
-            set { this.licenseCounter = value; }
+            get { return this.m_licenseCounter; }
+            set { this.m_licenseCounter = value; }
         }
 
         /// <summary>
@@ -767,8 +757,8 @@ namespace com.garravan.Client.Licensing
         /// </summary>
         public override string LicenseCustomData
         {
-            get { return this.licenseCustomData; }
-            set { this.licenseCustomData = value; }
+            get { return this.m_licenseCustomData; }
+            set { this.m_licenseCustomData = value; }
         }
 
         /// <summary>
@@ -785,8 +775,8 @@ namespace com.garravan.Client.Licensing
         /// </summary>
         public override string LicenseUpdate
         {
-            get { return this.licenseUpdate; }
-            set { this.licenseUpdate = value; }
+            get { return this.m_licenseUpdate; }
+            set { this.m_licenseUpdate = value; }
         }
 
         /// <summary>
