@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
+using System.Text;
 using System.Xml;
 
 namespace com.garravan.Client.Encryption
@@ -19,9 +22,6 @@ namespace com.garravan.Client.Encryption
             Machine,
             User
         }
-
-        // The name under which an encrypted session key refers to this RSA key.
-        private const string KeyName = "rsaKey";
 
         private readonly KeyStore keyStore;
         private RSACryptoServiceProvider rsa;
@@ -93,12 +93,11 @@ namespace com.garravan.Client.Encryption
                 EncryptedData encryptedData = new EncryptedData();
                 encryptedData.Type = EncryptedXml.XmlEncElementUrl;
                 encryptedData.EncryptionMethod = new EncryptionMethod(EncryptedXml.XmlEncAES256Url);
-                encryptedData.CipherData.CipherValue = new EncryptedXml().EncryptData(element, sessionKey, false);
+                encryptedData.CipherData.CipherValue = new EncryptedXml().EncryptData(Encoding.UTF8.GetBytes(element.OuterXml), sessionKey);
 
                 EncryptedKey encryptedKey = new EncryptedKey();
                 encryptedKey.CipherData = new CipherData(EncryptedXml.EncryptKey(sessionKey.Key, rsa, false));
                 encryptedKey.EncryptionMethod = new EncryptionMethod(EncryptedXml.XmlEncRSA15Url);
-                encryptedKey.KeyInfo.AddClause(new KeyInfoName(KeyName));
                 encryptedData.KeyInfo.AddClause(new KeyInfoEncryptedKey(encryptedKey));
 
                 EncryptedXml.ReplaceElement(element, encryptedData, false);
@@ -116,13 +115,24 @@ namespace com.garravan.Client.Encryption
         /// </summary>
         public void DecryptXmlDocument(ref XmlDocument doc, bool recursive)
         {
+            EncryptedXml encryptedXml = new EncryptedXml(doc);
+            List<XmlElement> elements;
             do
             {
-                EncryptedXml encryptedXml = new EncryptedXml(doc);
-                encryptedXml.AddKeyNameMapping(KeyName, rsa);
-                encryptedXml.DecryptDocument();
+                elements = doc.GetElementsByTagName("EncryptedData", EncryptedXml.XmlEncNamespaceUrl).Cast<XmlElement>().ToList();
+                foreach (XmlElement element in elements)
+                {
+                    EncryptedData encryptedData = new EncryptedData();
+                    encryptedData.LoadXml(element);
+                    EncryptedKey encryptedKey = encryptedData.KeyInfo.OfType<KeyInfoEncryptedKey>().First().EncryptedKey;
+                    using (RijndaelManaged sessionKey = new RijndaelManaged())
+                    {
+                        sessionKey.Key = EncryptedXml.DecryptKey(encryptedKey.CipherData.CipherValue, rsa, false);
+                        encryptedXml.ReplaceData(element, encryptedXml.DecryptData(encryptedData, sessionKey));
+                    }
+                }
             }
-            while (recursive && doc.GetElementsByTagName("EncryptedData", EncryptedXml.XmlEncNamespaceUrl).Count > 0);
+            while (recursive && elements.Count > 0);
         }
 
         /// <summary>

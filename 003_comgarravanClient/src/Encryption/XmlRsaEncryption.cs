@@ -332,19 +332,19 @@ namespace com.garravan.Client.Encryption
 
             // Get the correct key to use
             RsaHelper rsaKey;
-            // These are exact comparisons, so combined flag values fall through to the client
-            // keys. Default and UseClientKey decrypt with the server keys, which mirrors
-            // EncryptDocument choosing the client keys for Default and UseServerKey.
+            // These are exact comparisons, so combined flag values fall through to the server
+            // keys. Default and UseClientKey decrypt with the client keys, which mirrors
+            // EncryptDocument choosing the server keys for Default and UseServerKey.
             if (this.EncryptionOptions == XmlRsaEncryptionOptions.Default ||
                 this.EncryptionOptions == XmlRsaEncryptionOptions.UseClientKey)
             {
-                // Use the server key
-                rsaKey = this.EncryptionKey.GetServerKey();
+                // Use the client key
+                rsaKey = this.EncryptionKey.GetClientKey();
             }
             else
             {
-                // Use the client key
-                rsaKey = this.EncryptionKey.GetClientKey();
+                // Use the server key
+                rsaKey = this.EncryptionKey.GetServerKey();
             }
 
             try
@@ -371,17 +371,17 @@ namespace com.garravan.Client.Encryption
 
             // Get the correct key to use
             RsaHelper rsaKey;
-            // Only EncryptionDefault selects the server keys. Every other non-omitted option uses
-            // the client keys.
+            // Only EncryptionDefault selects the client keys. Every other non-omitted option uses
+            // the server keys.
             if (this.SignatureOptions == XmlRsaSignatureOptions.EncryptionDefault)
-            {
-                // Use the server key
-                rsaKey = this.EncryptionKey.GetServerKey();
-            }
-            else
             {
                 // Use the client key
                 rsaKey = this.EncryptionKey.GetClientKey();
+            }
+            else
+            {
+                // Use the server key
+                rsaKey = this.EncryptionKey.GetServerKey();
             }
 
             try
@@ -393,11 +393,11 @@ namespace com.garravan.Client.Encryption
                     XmlDocument roundTrip = new XmlDocument();
                     roundTrip.LoadXml(doc.OuterXml);
 
-                    if (!this.EncryptionKey.GetServerKey().VerifyXmlDocument(doc))
+                    if (!this.EncryptionKey.GetClientKey().VerifyXmlDocument(doc))
                     {
                         // try it with the other key
                         doc = roundTrip;
-                        if (!this.EncryptionKey.GetClientKey().VerifyXmlDocument(doc))
+                        if (!this.EncryptionKey.GetServerKey().VerifyXmlDocument(doc))
                         {
                             // signature didn't verify
                             this.LastError = new LicenseError(9005);
@@ -548,17 +548,17 @@ namespace com.garravan.Client.Encryption
             // Get the correct key to use
             RsaHelper rsaKey;
             // Exact comparisons again. Any other non-omitted value, including combined flags,
-            // encrypts with the server keys.
+            // encrypts with the client keys.
             if (this.EncryptionOptions == XmlRsaEncryptionOptions.Default ||
                 this.EncryptionOptions == XmlRsaEncryptionOptions.UseServerKey)
             {
-                // Use the client key
-                rsaKey = this.EncryptionKey.GetClientKey();
+                // Use the server key
+                rsaKey = this.EncryptionKey.GetServerKey();
             }
             else
             {
-                // Use the server key
-                rsaKey = this.EncryptionKey.GetServerKey();
+                // Use the client key
+                rsaKey = this.EncryptionKey.GetClientKey();
             }
 
             try
@@ -603,16 +603,16 @@ namespace com.garravan.Client.Encryption
             // Sign the document now.
             try
             {
-                // DecryptionDefault signs with the client keys. Any other non-omitted option signs
-                // with the server keys.
+                // DecryptionDefault signs with the server keys. Any other non-omitted option signs
+                // with the client keys.
                 if (this.SignatureOptions == XmlRsaSignatureOptions.DecryptionDefault)
                 {
-                    this.EncryptionKey.GetClientKey().SignXmlDocument(ref doc);
+                    this.EncryptionKey.GetServerKey().SignXmlDocument(ref doc);
                     return true;
                 }
                 else
                 {
-                    this.EncryptionKey.GetServerKey().SignXmlDocument(ref doc);
+                    this.EncryptionKey.GetClientKey().SignXmlDocument(ref doc);
                     return true;
                 }
             }

@@ -97,6 +97,9 @@ namespace com.garravan.Client.Licensing.Network
         private BackgroundWorker _validationThread;
         private BackgroundWorker _searchThread;
         private BackgroundWorker _cleanupThread;
+        // Full paths of the seats held by every semaphore in this process; the cleanup never opens
+        // these, as under Mono closing any handle to a file drops the locks the process holds on it.
+        private static readonly List<string> _processSeats = new List<string>();
 
         /// <summary>
         /// An object for the caller to use for tracking network floating licenses.
@@ -237,12 +240,16 @@ namespace com.garravan.Client.Licensing.Network
 
                 try
                 {
-                    // Deleting a file that another client holds locked throws, and the exception
-                    // is swallowed, so only unlocked stale files are removed; the own locked file
-                    // survives the same way.
-                    File.Delete(thisFileInfo.FullName);
+                    // A locked file can still be deleted under Mono, so a file is deleted only when
+                    // it is no seat of this process and can be locked here, which the lock on a live
+                    // seat of another client prevents; the probe deletes the file as it unlocks.
+                    FileLock probe = new FileLock(thisFileInfo.FullName, FileLock.FileLockDeleteMode.AlwaysRequired);
+                    bool deleted;
 
-                    if (openSeat)
+                    lock (_processSeats)
+                        deleted = (_processSeats.Contains(thisFileInfo.FullName) == false) && probe.Lock() && probe.Unlock();
+
+                    if (openSeat && deleted)
                     {
                         // Opening right after a deletion claims the freed slot; on success the
                         // loop stops.
@@ -349,20 +356,23 @@ namespace com.garravan.Client.Licensing.Network
 
             string lockPath = Path.Combine(_semaphorePath, lockName);
 
-            // The lock file is created and held open, so other clients cannot delete it while this
-            // seat is in use.
+            // The lock file is created and held locked, so the cleanup of other clients leaves it
+            // while this seat is in use; it is listed as a seat of this process under the lock the
+            // cleanup takes, so no cleanup here opens it in between.
             _semaphoreLock = new FileLock(lockPath, true, FileLock.FileLockDeleteMode.AlwaysRequired);
 
-            if (_semaphoreLock.Lock())
+            lock (_processSeats)
             {
-                _semaphoreName = lockPath;
-                return true;
+                if (_semaphoreLock.Lock())
+                {
+                    _semaphoreName = Path.GetFullPath(lockPath);
+                    _processSeats.Add(_semaphoreName);
+                    return true;
+                }
             }
-            else
-            {
-                _lastError = new LicenseError(LicenseError.ActivationErrorCode.NetworkLockTakenByUnknown, _semaphoreLock.LastException);
-                return false;
-            }
+
+            _lastError = new LicenseError(LicenseError.ActivationErrorCode.NetworkLockTakenByUnknown, _semaphoreLock.LastException);
+            return false;
         }
 
         #endregion
@@ -379,6 +389,8 @@ namespace com.garravan.Client.Licensing.Network
                 // State is cleared before unlocking so that IsValid and Open see the seat as
                 // closed even if Unlock fails.
                 _semaphoreOpened = false;
+                lock (_processSeats)
+                    _processSeats.Remove(_semaphoreName);
                 _semaphoreName = "";
 
                 if (_semaphoreLock != null)
