@@ -64,6 +64,15 @@ namespace com.garravan.Client.Licensing
 
                 case "PPP1":
                     return ProductOptionType.ActivationCode;
+
+                case "P5SB":
+                    return ProductOptionType.Subscription;
+
+                case "P5TL":
+                    return ProductOptionType.Trial;
+
+                case "P5EP":
+                    return ProductOptionType.Enterprise;
             }
             return ProductOptionType.Custom;
         }
@@ -92,6 +101,15 @@ namespace com.garravan.Client.Licensing
 
                 case ProductOptionType.DownloadableLicenseWithTriggerCodeValidation:
                     return "P5DL";
+
+                case ProductOptionType.Subscription:
+                    return "P5SB";
+
+                case ProductOptionType.Trial:
+                    return "P5TL";
+
+                case ProductOptionType.Enterprise:
+                    return "P5EP";
             }
             return "";
         }
@@ -192,7 +210,10 @@ namespace com.garravan.Client.Licensing
             ActivationCodeWithDaysLeft = 3,
             VolumeLicense = 4,
             DownloadableLicenseWithTriggerCodeValidation = 5,
-            Custom = 6
+            Custom = 6,
+            Subscription = 7,
+            Trial = 8,
+            Enterprise = 9
         }
     }
 }

@@ -27,7 +27,7 @@ namespace ActivationManagement
             this.requestSaveFileDialog = new System.Windows.Forms.SaveFileDialog();
             this.actionLicenseIDErrorProvider = new System.Windows.Forms.ErrorProvider(this.components);
             this.actionPasswordErrorProvider = new System.Windows.Forms.ErrorProvider(this.components);
-            this.mainTabControl = new Control0();
+            this.mainTabControl = new FixedTabControl();
             this.licenseStatusTabPage = new System.Windows.Forms.TabPage();
             this.statusListView = new System.Windows.Forms.ListView();
             this.statusNameColumnHeader = new System.Windows.Forms.ColumnHeader();
@@ -190,7 +190,7 @@ namespace ActivationManagement
             // 
             // copyToolStripMenuItem
             // 
-            this.copyToolStripMenuItem.Image = ((System.Drawing.Image)(ns1.CopyIconProvider.smethod_1()));
+            this.copyToolStripMenuItem.Image = ((System.Drawing.Image)(App.Resources.CopyIconProvider.GetCopyIcon()));
             this.copyToolStripMenuItem.ImageScaling = System.Windows.Forms.ToolStripItemImageScaling.None;
             this.copyToolStripMenuItem.Name = "copyToolStripMenuItem";
             this.copyToolStripMenuItem.Size = new System.Drawing.Size(221, 22);

@@ -895,11 +895,11 @@ namespace ActivationManagement
             string workstationTemporaryFolderPath;
 
             OperatingSystem operatingSystem = System.Environment.OSVersion;
-            // Version 6 and later of Windows NT get the PathResolver folder. Older systems fall
+            // Version 6 and later of Windows NT get the known application folder. Older systems fall
             // back to the Personal folder.
             if (operatingSystem.Platform == PlatformID.Win32NT && operatingSystem.Version.Major >= 6)
             {
-                workstationTemporaryFolderPath = PathResolver.smethod_1(PathResolver.smethod_0());
+                workstationTemporaryFolderPath = KnownFolders.GetKnownFolderPath(KnownFolders.AppFolderId());
             }
             else
             {
@@ -1114,16 +1114,16 @@ namespace ActivationManagement
             foreach (LicenseStatusEntry licenceStatusEntry in this.licensingGui.LicenseStatusEntries)
             {
                 ListViewItem item = new ListViewItem();
-                if (licenceStatusEntry.method_0() != LicenseStatusIcon.None)
+                if (licenceStatusEntry.GetStatusIcon() != LicenseStatusIcon.None)
                 {
                     // The icon enum value is used directly as an index into statusImageList. Its
                     // order must match the image keys: default, error, info, unavailable and
                     // warning.
-                    item.ImageIndex = (int)licenceStatusEntry.method_0();
+                    item.ImageIndex = (int)licenceStatusEntry.GetStatusIcon();
                 }
-                item.Text = licenceStatusEntry.method_1();
-                item.SubItems.Add(licenceStatusEntry.method_2());
-                item.ToolTipText = licenceStatusEntry.method_2();
+                item.Text = licenceStatusEntry.GetDisplayName();
+                item.SubItems.Add(licenceStatusEntry.GetDisplayStatus());
+                item.ToolTipText = licenceStatusEntry.GetDisplayStatus();
                 this.statusListView.Items.Add(item);
             }
             this.statusListView.Refresh();
@@ -1148,7 +1148,7 @@ namespace ActivationManagement
             }
             else if (!this.licensingGui.HasAnyActionAllowed() && this.licensingGui.ApplicationLicense.ProductOption.OptionType != LicenseProductOption.ProductOptionType.Subscription)
             {
-                if (this.licensingGui.LicenseManagementActionsAllowed == LicenseManagementActions.None)
+                if (this.licensingGui.LicenseManagementActionsAllowed == (int)LicenseManagementActionTypes.None)
                 {
                     DisableActions();
                 }
@@ -1521,7 +1521,7 @@ namespace ActivationManagement
                     {
                         // SelectedItems[0].Index maps directly into LicenseStatusEntries because
                         // the list and the entries are kept in the same order.
-                        this.statusContextMenuStrip.Items[0].Text = "Copy \"" + this.licensingGui.LicenseStatusEntries[this.statusListView.SelectedItems[0].Index].method_1() + "\" status";
+                        this.statusContextMenuStrip.Items[0].Text = "Copy \"" + this.licensingGui.LicenseStatusEntries[this.statusListView.SelectedItems[0].Index].GetDisplayName() + "\" status";
                     }
                     this.statusContextMenuStrip.Items[0].Enabled = true;
                 }
@@ -1579,7 +1579,7 @@ namespace ActivationManagement
         private System.Windows.Forms.Button mainBackButton;
         private System.Windows.Forms.Button mainCancelButton;
         private System.Windows.Forms.Button mainNextButton;
-        private Control0 mainTabControl;
+        private FixedTabControl mainTabControl;
         private System.Windows.Forms.OpenFileDialog responseOpenFileDialog;
         private System.Windows.Forms.Panel panel1;
 

@@ -617,9 +617,9 @@ namespace ActivationManagement
 
 		private bool ValidateTriggerCode()
 		{
-			// The trigger code number and event data are written through ref parameters, so they
+			// The trigger code number and event data are written through out parameters, so they
 			// can be read from the action after Execute.
-			return PLUS4Methods.ValidateTriggerCode(this.GetTriggerActivationCode1(), this.GetTriggerActivationCode2(), this.GetUserCode1(), this.GetUserCode2(), this.licensingGui.TriggerCodeSeed, this.licensingGui.RegKey2Seed, ref this.triggerCodeNumber, ref this.triggerCodeEventData);
+			return PLUS4Methods.ValidateTriggerCode(this.GetTriggerActivationCode1(), this.GetTriggerActivationCode2(), this.GetUserCode1(), this.GetUserCode2(), this.licensingGui.TriggerCodeSeed, this.licensingGui.RegKey2Seed, out this.triggerCodeNumber, out this.triggerCodeEventData);
 		}
 
 		internal int GetTriggerActivationCode1()

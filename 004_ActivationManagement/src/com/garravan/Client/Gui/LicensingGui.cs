@@ -19,7 +19,7 @@ namespace com.garravan.Client.Gui
 	/// settings they read: service URIs, detection settings, the allowed-action bit mask and splash
 	/// options.
 	/// </summary>
-	[System.Drawing.ToolboxBitmap(typeof(PLUSManagedGui.resfinder), "PLUSManagedGui.PLUSManagedGuiIcon16.png")]
+	[System.Drawing.ToolboxBitmap(typeof(resfinder), "PLUSManagedGui.PLUSManagedGuiIcon16.png")]
 	public class LicensingGui : System.ComponentModel.Component
 	{
         private bool splashTopMost;
@@ -329,10 +329,12 @@ namespace com.garravan.Client.Gui
 
         internal void HandleSplashDoWork(object sender, EventArgs e)
         {
+            this.splashDoWorkHandler?.Invoke(sender, e);
         }
 
         internal void HandleSplashWorkComplete(object sender, EventArgs e)
         {
+            this.splashWorkCompleteEventHandler?.Invoke(sender, e);
         }
 
         /// <summary>
@@ -346,16 +348,19 @@ namespace com.garravan.Client.Gui
 
         internal void HandleLicenseManagementActionComplete(object sender, LicenseManagementActionCompleteEventArgs e)
         {
+            this.licenseManagementActionCompleteHandler?.Invoke(sender, e);
         }
 
         internal void HandleManualActionLoadRequested(object sender, ManualActionLoadRequestedEventArgs e)
         {
+            this.manualActionLoadRequestedHandler?.Invoke(sender, e);
         }
 
         internal void HandleManualActionSaveRequested(object sender, ManualActionSaveRequestedEventArgs e)
         {
             if (this.CanSaveManualAction())
             {
+                this.manualActionSaveRequestedHandler?.Invoke(sender, e);
             }
         }
 
@@ -421,7 +426,7 @@ namespace com.garravan.Client.Gui
                 using (ActivationManagement.SplashScreenForm form1 = new ActivationManagement.SplashScreenForm(this))
                 {
                     form1.Show();
-                    form1.method_0();
+                    form1.RunSplash();
                 }
                 return DialogResult.OK;
             }
