@@ -16,7 +16,7 @@ namespace BloodHound.Tests.Licensing
 		// The issuing side of a trigger code, which the library lacks: step `code` of the sequence
 		// TCode scans, built from the date and random bytes as GenerateUserCode1Value documents them
 		// (random bytes in bits 0-7 and 23-30).
-		static int ActivationCode1(DateTime date, int userCode1, int userCode2, int seed, int code)
+		internal static int ActivationCode1(DateTime date, int userCode1, int userCode2, int seed, int code)
 		{
 			int random = (userCode1 & 0xFF) | (userCode1 >> 23 << 8);
 			int b = (random + userCode2 + (seed + 52) * 3) * 2 + random + seed + 52;

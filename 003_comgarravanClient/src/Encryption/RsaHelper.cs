@@ -65,15 +65,16 @@ namespace com.garravan.Client.Encryption
         }
 
         /// <summary>
-        /// True when the document holds a signature that this key verifies.
+        /// True when the document's own signature, the one on its root element, is one that this
+        /// key verifies.
         /// </summary>
         public bool VerifyXmlDocument(XmlDocument doc)
         {
-            XmlNodeList signatures = doc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl);
-            if (signatures.Count == 0)
+            XmlElement signature = doc.DocumentElement["Signature", SignedXml.XmlDsigNamespaceUrl];
+            if (signature == null)
                 return false;
             SignedXml signedXml = new SignedXml(doc);
-            signedXml.LoadXml((XmlElement)signatures[0]);
+            signedXml.LoadXml(signature);
             return signedXml.CheckSignature(rsa);
         }
 
