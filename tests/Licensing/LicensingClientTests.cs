@@ -55,7 +55,13 @@ namespace BloodHound.Tests.Licensing
 		public void Dispose() => _listener.Close();
 	}
 
-	public class LicensingClientTests : IDisposable, IClassFixture<LicenseServerFixture>
+	[CollectionDefinition("licence server")]
+	public class LicenseServerCollection : ICollectionFixture<LicenseServerFixture>
+	{
+	}
+
+	[Collection("licence server")]
+	public class LicensingClientTests : IDisposable
 	{
 		readonly string _dir = Path.Combine(Path.GetTempPath(), "lic-" + Guid.NewGuid().ToString("N"));
 		readonly AuthorEncryptionKey _key = TestLicense.NewKey();

@@ -19,7 +19,8 @@ namespace BloodHound.Tests.LicensingScreens
 {
 	// The licensing screens as a program uses them: a LicensingGui set up with the program's licence,
 	// its dialogs shown through ShowDialog and driven from their own message loop, as a user would.
-	public class LicensingGuiTests : IDisposable, IClassFixture<LicenseServerFixture>
+	[Collection("licence server")]
+	public class LicensingGuiTests : IDisposable
 	{
 		enum Step { Status, TriggerCode, Request, Response, Processing, Failed, Successful }
 
