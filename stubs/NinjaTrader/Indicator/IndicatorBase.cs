@@ -1,0 +1,307 @@
+// Stand-in for the trading platform's indicator base (not the platform itself): the lifecycle,
+// state, plots and series of a script that runs over bars. The host sets a script up on its bars
+// (SetUp), then delivers bars by moving their CurrentBar and calling Update, which runs
+// OnBarUpdate for every bar of every series in time order. A script made by another one is set up
+// on the bars it was given and brought up to date whenever it or one of its series is read.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using NinjaTrader.Cbi;
+using NinjaTrader.Data;
+using NinjaTrader.Gui.Chart;
+using NinjaTrader.Strategy;
+
+namespace NinjaTrader.Indicator
+{
+    public class IndicatorBase : IDataSeries
+    {
+        public delegate void CustomEvent(object state);
+
+        private readonly List<Bars> barsArray = new List<Bars>();
+        private readonly List<int> currentBars = new List<int>();
+        private readonly List<DataSeries> values = new List<DataSeries>();
+        private readonly List<Plot> plots = new List<Plot>();
+        private readonly List<Line> lines = new List<Line>();
+        private readonly List<ColorSeries> plotColors = new List<ColorSeries>();
+        private readonly Dictionary<string, IDrawObject> drawObjects = new Dictionary<string, IDrawObject>();
+        // Every bar of every series, in the order the bars end: (series index, bar index).
+        private List<KeyValuePair<int, int>> barOrder = new List<KeyValuePair<int, int>>();
+        private int delivered;
+        private bool updating;
+
+        public IndicatorBase()
+        {
+            BackColorSeries = new ColorSeries(this);
+            BackColorAllSeries = new ColorSeries(this);
+            Time = new DateTimeSeries(this);
+        }
+
+        protected virtual void Initialize()
+        {
+        }
+
+        protected virtual void OnStartUp()
+        {
+        }
+
+        protected virtual void OnBarUpdate()
+        {
+        }
+
+        protected virtual void OnTermination()
+        {
+        }
+
+        protected virtual void OnMarketData(MarketDataEventArgs e)
+        {
+        }
+
+        public bool Overlay { get; set; }
+        public bool DrawOnPricePanel { get; set; } = true;
+        public bool ForceMaximumBarsLookBack256 { get; set; }
+        public MaximumBarsLookBack MaximumBarsLookBack { get; set; } = MaximumBarsLookBack.TwoHundredFiftySix;
+        public bool CalculateOnBarClose { get; set; } = true;
+        public int BarsRequired { get; set; } = 20;
+
+        public int BarsInProgress { get; private set; }
+
+        /// <summary>
+        /// The bar being processed on the series in progress.
+        /// </summary>
+        public int CurrentBar => currentBars.Count == 0 ? -1 : currentBars[BarsInProgress];
+
+        /// <summary>
+        /// The bar processed last on each series.
+        /// </summary>
+        public int[] CurrentBars => currentBars.Count == 0 ? new[] { -1 } : currentBars.ToArray();
+
+        /// <summary>
+        /// The stand-in plays recorded bars, so every bar is historical and is its own first tick.
+        /// </summary>
+        public bool Historical { get; internal set; } = true;
+        public bool FirstTickOfBar { get; internal set; } = true;
+
+        public Bars Bars => barsArray.Count == 0 ? null : barsArray[0];
+        public Bars[] BarsArray => barsArray.ToArray();
+        public Instrument Instrument => Bars?.Instrument;
+        public Period BarsPeriod => Bars?.Period;
+        public Period[] BarsPeriods => barsArray.Select(b => b.Period).ToArray();
+        public ChartControl ChartControl { get; set; }
+        public StrategyBase Strategy { get; internal set; }
+
+        /// <summary>
+        /// The data a built-in indicator computes on; the closes of its bars when not set.
+        /// </summary>
+        public IDataSeries Input { get; set; }
+
+        public DataSeries[] Values => values.ToArray();
+        public Plot[] Plots => plots.ToArray();
+        public Line[] Lines => lines.ToArray();
+        public ColorSeries[] PlotColors => plotColors.ToArray();
+        public ColorSeries BackColorSeries { get; }
+        public ColorSeries BackColorAllSeries { get; }
+        public DateTimeSeries Time { get; }
+
+        /// <summary>
+        /// The texts drawn and not removed, by tag.
+        /// </summary>
+        public IEnumerable<IDrawObject> DrawObjects => drawObjects.Values;
+
+        // An indicator reads as its first plot.
+        public int Count => values[0].Count;
+        public bool IsValidPlot(int barIndex) => values[0].IsValidPlot(barIndex);
+        public double this[int barsAgo] => values[0][barsAgo];
+
+        protected void Add(Plot plot)
+        {
+            plots.Add(plot);
+            values.Add(new DataSeries(this));
+            plotColors.Add(new ColorSeries(this));
+        }
+
+        protected void Add(Line line)
+        {
+            lines.Add(line);
+        }
+
+        protected void Add(PeriodType periodType, int value)
+        {
+            Add(Instrument.FullName, periodType, value, MarketDataType.Last);
+        }
+
+        protected void Add(string instrument, PeriodType periodType, int value, MarketDataType marketDataType)
+        {
+            AddBars(instrument, new Period(periodType, value) { MarketDataType = marketDataType });
+        }
+
+        protected void AddRenko(string instrument, int brickSize, MarketDataType marketDataType)
+        {
+            AddBars(instrument, new Period(PeriodType.Renko, brickSize) { MarketDataType = marketDataType });
+        }
+
+        protected void AddLineBreak(string instrument, PeriodType basePeriodType, int basePeriodValue, int lineCount, MarketDataType marketDataType)
+        {
+            AddBars(instrument, new Period(PeriodType.LineBreak, lineCount) { BasePeriodType = basePeriodType, BasePeriodValue = basePeriodValue, MarketDataType = marketDataType });
+        }
+
+        protected void AddKagi(string instrument, PeriodType basePeriodType, int basePeriodValue, int reversal, ReversalType reversalType, MarketDataType marketDataType)
+        {
+            AddBars(instrument, new Period(PeriodType.Kagi, reversal) { BasePeriodType = basePeriodType, BasePeriodValue = basePeriodValue, ReversalType = reversalType, MarketDataType = marketDataType });
+        }
+
+        protected void AddPointAndFigure(string instrument, PeriodType basePeriodType, int basePeriodValue, int boxSize, int reversal, PointAndFigurePriceType priceType, MarketDataType marketDataType)
+        {
+            AddBars(instrument, new Period(PeriodType.PointAndFigure, boxSize) { Value2 = reversal, BasePeriodType = basePeriodType, BasePeriodValue = basePeriodValue, PointAndFigurePriceType = priceType, MarketDataType = marketDataType });
+        }
+
+        /// <summary>
+        /// Adds a series built from the primary bars. One that cannot be built is refused with a
+        /// log error and stays empty, so the series keep their indexes.
+        /// </summary>
+        private void AddBars(string instrument, Period period)
+        {
+            Bars built = null;
+            if (instrument != Instrument.FullName)
+                Log("No data for " + instrument + ": only " + Instrument.FullName + " is loaded.", LogLevel.Error);
+            else if ((built = Bars.Aggregate(period)) == null)
+                Log("Bars of " + period + " cannot be built from " + Bars.Period + " bars.", LogLevel.Error);
+            barsArray.Add(built ?? new Bars(Instrument, period, new Bar[0]));
+            currentBars.Add(-1);
+        }
+
+        public void Log(string message, LogLevel logLevel)
+        {
+            Console.WriteLine(logLevel + ": " + message);
+        }
+
+        /// <summary>
+        /// The stand-in has no sound device: the sound is written to the log.
+        /// </summary>
+        public void PlaySound(string fileName)
+        {
+            Console.WriteLine("Sound: " + fileName);
+        }
+
+        public ITextFixed DrawTextFixed(string tag, string text, TextPosition textPosition, Color textColor, Font font, Color outlineColor, Color areaColor, int areaOpacity)
+        {
+            var textFixed = new TextFixed(tag, text, textPosition);
+            drawObjects[tag] = textFixed;
+            return textFixed;
+        }
+
+        public void RemoveDrawObject(IDrawObject drawObject)
+        {
+            if (drawObject != null)
+                drawObjects.Remove(drawObject.Tag);
+        }
+
+        public void TriggerCustomEvent(CustomEvent customEvent, object state)
+        {
+            customEvent(state);
+        }
+
+        /// <summary>
+        /// Runs the delegate at once, with the given series in progress.
+        /// </summary>
+        public void TriggerCustomEvent(CustomEvent customEvent, int barsIndex, object state)
+        {
+            int inProgress = BarsInProgress;
+            BarsInProgress = barsIndex;
+            try
+            {
+                customEvent(state);
+            }
+            finally
+            {
+                BarsInProgress = inProgress;
+            }
+        }
+
+        /// <summary>
+        /// Sets the script up on its primary bars: Initialize, then the bars it added, then
+        /// OnStartUp.
+        /// </summary>
+        public void SetUp(Bars bars)
+        {
+            barsArray.Clear();
+            currentBars.Clear();
+            barsArray.Add(bars);
+            currentBars.Add(-1);
+            Initialize();
+            barOrder = Enumerable.Range(0, barsArray.Count)
+                .SelectMany(s => Enumerable.Range(0, barsArray[s].Count).Select(i => new KeyValuePair<int, int>(s, i)))
+                .OrderBy(e => barsArray[e.Key].GetTimeEnd(e.Value)).ThenBy(e => e.Key).ToList();
+            delivered = 0;
+            OnStartUp();
+        }
+
+        /// <summary>
+        /// Processes the bars delivered since the last update: the primary bars up to their
+        /// CurrentBar, and the bars of the other series that ended by then.
+        /// </summary>
+        public void Update()
+        {
+            if (updating || Bars == null || Bars.CurrentBar < 0)
+                return;
+            updating = true;
+            try
+            {
+                DateTime now = Bars.GetTimeEnd(Bars.CurrentBar);
+                while (delivered < barOrder.Count)
+                {
+                    var next = barOrder[delivered];
+                    if (next.Key == 0 ? next.Value > Bars.CurrentBar : barsArray[next.Key].GetTimeEnd(next.Value) > now)
+                        break;
+                    delivered++;
+                    if (next.Key > 0)
+                        barsArray[next.Key].CurrentBar = next.Value;
+                    currentBars[next.Key] = next.Value;
+                    BarsInProgress = next.Key;
+                    if (next.Key == 0)
+                        Time[0] = Bars.GetTimeEnd(next.Value);
+                    OnBarUpdate(next.Key);
+                }
+                BarsInProgress = 0;
+            }
+            finally
+            {
+                updating = false;
+            }
+        }
+
+        /// <summary>
+        /// Runs OnBarUpdate for a bar of the series in progress.
+        /// </summary>
+        internal virtual void OnBarUpdate(int barsInProgress)
+        {
+            OnBarUpdate();
+        }
+
+        /// <summary>
+        /// Ends the script: OnTermination.
+        /// </summary>
+        public void Terminate()
+        {
+            OnTermination();
+        }
+
+        private class TextFixed : ITextFixed
+        {
+            public TextFixed(string tag, string text, TextPosition textPosition)
+            {
+                Tag = tag;
+                Text = text;
+                TextPosition = textPosition;
+            }
+
+            public string Tag { get; }
+            public string Text { get; }
+            public TextPosition TextPosition { get; }
+        }
+    }
+
+    public class Indicator : IndicatorBase
+    {
+    }
+}
