@@ -269,6 +269,14 @@ namespace com.garravan.Client.Licensing
         }
 
         /// <summary>
+        /// An encrypted alias in the file at location.
+        /// </summary>
+        public LicenseFileSystemAlias(string location, AuthorEncryptionKey encryptionKey)
+            : this(location, encryptionKey, true)
+        {
+        }
+
+        /// <summary>
         /// Constructs a LicenseFileAlias based upon the location provided, which must be a valid file path on the file system.
         /// </summary>
         /// <param name="location">The physical location of where the alias will be stored.</param>
