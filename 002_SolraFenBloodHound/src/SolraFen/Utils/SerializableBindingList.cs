@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace SolraFen.Utils
+{
+    /// <summary>
+    /// A binding list with the XML layout of <see cref="SerializableList{T}"/>: each item is an
+    /// element named after <typeparamref name="T"/> with xsi:type naming its runtime type, read
+    /// back through <see cref="ValueTypes"/>.
+    /// </summary>
+    [Serializable]
+    public class SerializableBindingList<T> : BindingList<T>, IXmlSerializable, ISerializable
+    {
+        private Type[] _valueTypes = Type.EmptyTypes;
+
+        public SerializableBindingList()
+        {
+        }
+
+        /// <summary>
+        /// Copies the items of <paramref name="list"/>; the new list does not wrap it.
+        /// </summary>
+        public SerializableBindingList(IList<T> list)
+            : base(new List<T>(list))
+        {
+        }
+
+        /// <summary>
+        /// Restores the items and value types written by <see cref="GetObjectData"/>.
+        /// </summary>
+        protected SerializableBindingList(SerializationInfo info, StreamingContext context)
+        {
+            T[] items = (T[])info.GetValue("Items", typeof(T[]));
+            if (items != null)
+            {
+                foreach (T item in items)
+                    Items.Add(item);
+            }
+            _valueTypes = (Type[])info.GetValue("ValueTypes", typeof(Type[])) ?? Type.EmptyTypes;
+        }
+
+        /// <summary>
+        /// The item types, besides <typeparamref name="T"/>, that can stand in the list when it is
+        /// written to or read from XML.
+        /// </summary>
+        public virtual Type[] ValueTypes
+        {
+            get { return _valueTypes; }
+            set { _valueTypes = value ?? Type.EmptyTypes; }
+        }
+
+        public XmlSchema GetSchema()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Replaces the contents with the items of the list element the reader is on. Clearing and
+        /// adding go through the list's own ClearItems and InsertItem.
+        /// </summary>
+        public virtual void ReadXml(XmlReader reader)
+        {
+            Clear();
+            SerializableListXml.ReadItems<T>(reader, ValueTypes, Add);
+        }
+
+        public virtual void WriteXml(XmlWriter writer)
+        {
+            SerializableListXml.WriteItems<T>(writer, this, ValueTypes);
+        }
+
+        public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            T[] items = new T[Count];
+            CopyTo(items, 0);
+            info.AddValue("Items", items, typeof(T[]));
+            info.AddValue("ValueTypes", _valueTypes, typeof(Type[]));
+        }
+    }
+}
