@@ -7,6 +7,7 @@ namespace SolraFen.BloodHound
     using NinjaTrader.Cbi;
     using NinjaTrader.Data;
     using PlatformServices;
+    using SolraFen.PlatformServices;
     using SolraFen.Utils.Reflection;
     using NinjaTrader.Utils;
    

@@ -3,7 +3,7 @@ namespace SolraFen.BloodHound
 	/// <summary>
 	/// Holds the template it was built with; attaching a view does nothing.
 	/// </summary>
-	public class BloodHoundController
+	public class BloodHoundController : IBloodHoundController
 	{
 		readonly BloodHoundTemplate _Template;
 		public BloodHoundController(BloodHoundTemplate template)

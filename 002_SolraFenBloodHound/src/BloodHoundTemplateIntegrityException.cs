@@ -1,4 +1,3 @@
-using NinjaTrader.Gui.PowerShell;
 using System;
 using System.Collections.Generic;
 using System.Linq;

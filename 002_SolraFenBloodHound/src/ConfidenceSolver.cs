@@ -7,7 +7,6 @@ using SolraFen.PlatformServices;
 using System.Xml.Serialization;
 using System.Drawing.Design;
 using System.ComponentModel;
-using NinjaTrader.Gui.Design;
 using SolraFen.Properties;
 using NinjaTrader.Indicator;
 using NinjaTrader.Utils;
@@ -17,11 +16,6 @@ using SolraFen.BloodHound.PlatformServices;
 
 namespace SolraFen.BloodHound
 {
-    public enum ELongShortEvaluation
-    {
-        Both, LongOnly, ShortOnly
-    }
-
     /// ============================================
     /// ConfidenceSolver
     /// ============================================

@@ -1,4 +1,3 @@
-using NinjaTrader.Gui.PowerShell;
 using System.Windows.Forms;
 
 namespace SolraFen.BloodHound

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using NinjaTrader.Gui.PowerShell;
 
 namespace SolraFen.BloodHound
 {
