@@ -468,10 +468,11 @@ namespace SolraFen.BloodHound
             }
             set
             {
-                // This clears the old list in place before replacing it. The event handlers from
-                // InitEventHandlers stay on the old list and are not attached to the new one.
+                // This clears the old list in place before replacing it, and the handlers from
+                // InitEventHandlers are attached to the new one.
                 _lstSolvers.Clear();
                 _lstSolvers = value;
+                InitEventHandlers();
             }
         }
         [Browsable(false)]
@@ -517,15 +518,15 @@ namespace SolraFen.BloodHound
         }
 
         /// <summary>
-        /// Upgrade steps, chained in this order by HandleVersioningTransform. There is no 5-to-6
-        /// step, so each step's HandleVersionTransform decides which steps actually apply to a
-        /// file's version.
+        /// Upgrade steps, chained in this order by HandleVersioningTransform. Each step's
+        /// HandleVersionTransform decides which steps actually apply to a file's version.
         /// </summary>
         private static BloodHoundVersionTransform[] _BloodHoundVersionTransformList = new BloodHoundVersionTransform[]{
                                                                             new Version1To2(),
                                                                             new Version2To3(),
                                                                             new Version3To4(),
                                                                             new Version4To5(),
+                                                                            new Version5To6(),
                                                                             new Version6To7(),
                                                                             new Version7To8(),
                                                                             new Version8To9(),

@@ -130,8 +130,7 @@ namespace SolraFen.BloodHound
 
 		/// <summary>
 		/// Children are not copied. The clone gets an empty collection, which also drops the null
-		/// fixed slots that its own constructor filled in. Parent links and the enabled state are
-		/// not copied either. Subclasses copy their own state in OnMemberwiseClone, and its return
+		/// fixed slots that its own constructor filled in. Parent links are not copied either. Subclasses copy their own state in OnMemberwiseClone, and its return
 		/// value is the result of Clone.
 		/// </summary>
 		public object Clone()
@@ -147,6 +146,7 @@ namespace SolraFen.BloodHound
 
 			clone.ID = ID;
 			clone.Name = Name;
+			clone._bEnabled = _bEnabled;
 
 			if (ChildNodes != null)
 			{
@@ -533,7 +533,12 @@ namespace SolraFen.BloodHound
 
 				foreach (var node in lstSolversToRemove)
 				{
-					ChildNodes.Remove(node);
+					// Fixed input slots keep their position, so the reference is nulled there.
+					int i = ChildNodes.IndexOf(node);
+					if (i < NumberFixedChildren)
+						ChildNodes[i] = null;
+					else
+						ChildNodes.RemoveAt(i);
 				}
 			}
 		}

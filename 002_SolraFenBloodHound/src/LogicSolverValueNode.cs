@@ -46,7 +46,7 @@ namespace SolraFen.BloodHound
 
         protected override BloodHoundRecoverableException GetRecoverableException(IIndicatorServices parent)
         {
-            return parent.GetService<IBloodHound>().GetRecoverableException(SolverID);
+            return parent.GetService<IBloodHound>().GetRecoverableException(SolverID) ?? base.GetRecoverableException(parent);
         }
 
         public override double GetValue(IIndicatorServices parent, MarketPosition direction, int iBarsAgo)

@@ -115,7 +115,7 @@ namespace SolraFen.BloodHound
                 col.Remove("TWIdealDist");
                 col.Remove("OutputDefaultTailwind");
                 col.Remove("OutputAtMax");
-                col.Remove("MustBounceForTailwind");
+                col.Remove("MustAgreeWithSwingTrend");
                 col.StringFormatProperty("OutputAtMin", HWMinDist.ToString());
                 col.StringFormatProperty("OutputAtIdeal", HWIdealDist.ToString());
             }

@@ -118,7 +118,7 @@ namespace SolraFen.BloodHound
 			//- <RegressionChannelWidth name="GoodWidth" ConditionalUse="TRUE">
 			//- <GoodVolatility type="System.Double">
 			mapping.Clear();
-			mapping.Add("GoodVolatility", "IdealWidth");
+			mapping.Add("GoodVolatility", "IdealWdith");
 			sourceData.DescendantsDerivedOfType("ConfidenceSolver", "RegressionChannelWidth").RenameChildElements(mapping);
 
 			//- <SupportResistance name="SupportResistance" ConditionalUse="TRUE" UseConfidenceRatio="FALSE">

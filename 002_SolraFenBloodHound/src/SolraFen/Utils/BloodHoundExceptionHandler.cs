@@ -83,6 +83,7 @@ namespace SolraFen.Utils
 				BloodHoundTemplateIntegrityException exIssue = (BloodHoundTemplateIntegrityException)ex;
 				if(exIssue.Issues != null && exIssue.Issues.Count > 0 && predicate == null)
 					predicate = (x => x.IsRepairable(bSilent) );
+				bIsRepairable = predicate != null && exIssue.Issues.Any(predicate);
 			}
 			
 			// Repairs run only when the user agrees to the report and the exception is an
