@@ -1,4 +1,3 @@
-using System;
 using NinjaTrader.Data;
 using NinjaTrader.Indicator;
 using SolraFen.PlatformServices;
@@ -6,13 +5,11 @@ using SolraFen.PlatformServices;
 namespace NinjaTrader.PlatformServices
 {
     /// <summary>
-    /// An output series of numbers kept as a platform DataSeries on the owner indicator's
-    /// primary bars, keeping every bar. After Dispose it holds no series and its members throw.
+    /// An output series of numbers kept as a platform DataSeries on the owner indicator's primary
+    /// bars, keeping every bar.
     /// </summary>
-    public class NinjaTraderDataSeries : IOutputDataSeries
+    public class NinjaTraderDataSeries : NinjaTraderSeries<double>, IOutputDataSeries
     {
-        private DataSeries _dataSeries;
-
         /// <summary>
         /// A new series on the owner's bars.
         /// </summary>
@@ -25,10 +22,8 @@ namespace NinjaTrader.PlatformServices
         /// Wraps an existing series.
         /// </summary>
         public NinjaTraderDataSeries(DataSeries dataSeries)
+            : base(dataSeries)
         {
-            if (dataSeries == null)
-                throw new ArgumentNullException("dataSeries");
-            _dataSeries = dataSeries;
         }
 
         /// <summary>
@@ -36,50 +31,7 @@ namespace NinjaTrader.PlatformServices
         /// </summary>
         public DataSeries DataSeries
         {
-            get { return _dataSeries; }
-        }
-
-        public double this[int barsAgo]
-        {
-            get { return Series[barsAgo]; }
-            set { Series[barsAgo] = value; }
-        }
-
-        public bool ContainsValue(int barsAgo)
-        {
-            return Series.ContainsValue(barsAgo);
-        }
-
-        public int Count
-        {
-            get { return Series.Count; }
-        }
-
-        public void Reset(int barsAgo)
-        {
-            Series.Reset(barsAgo);
-        }
-
-        public void Dispose()
-        {
-            _dataSeries = null;
-        }
-
-        private DataSeries Series
-        {
-            get
-            {
-                if (_dataSeries == null)
-                    throw new ObjectDisposedException(GetType().Name);
-                return _dataSeries;
-            }
-        }
-
-        internal static IndicatorBase CheckOwner(IndicatorBase owner)
-        {
-            if (owner == null)
-                throw new ArgumentNullException("owner");
-            return owner;
+            get { return (DataSeries)PlatformSeries; }
         }
     }
 }
