@@ -152,7 +152,7 @@ namespace SolraFen.BloodHound
 
                         // References in the result structure are rewritten within this template
                         // only, so the nodes and their references stay consistent.
-                        foreach (var refNodes in xll.Element("SerialResultNodeStructure").Descendants("ID"))
+                        foreach (var refNodes in xll.Elements("SerialResultNodeStructure").Descendants("ID"))
                         {
                             if (int.Parse(refNodes.Value) == iLogicID)
                             {
@@ -161,7 +161,7 @@ namespace SolraFen.BloodHound
                         }
 
                         // Orphan references receive the same rewrite, for the same reason.
-                        foreach (var refOrphans in xll.Element("SerialOrphansStructure").Descendants("ID"))
+                        foreach (var refOrphans in xll.Elements("SerialOrphansStructure").Descendants("ID"))
                         {
                             if (int.Parse(refOrphans.Value) == iLogicID)
                             {

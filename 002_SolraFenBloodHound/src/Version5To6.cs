@@ -35,12 +35,10 @@ namespace SolraFen.BloodHound
 					AddChildsToHashSet(orphan, seenIds);
 				}
 
-				var orphanNodes = orphans.Nodes();
+				var orphanNodes = orphans.Elements().ToList();
 				List<XNode> markedForRemoval = new List<XNode>();
 				foreach (var orphan in orphanNodes)
 				{
-					// Every orphan node is cast to XElement, so a comment or text inside Orphans
-					// throws.
 					var id = int.Parse(((XElement)orphan).Element("ID").Value);
 					if (seenIds.Contains(id))
 						markedForRemoval.Add(orphan);

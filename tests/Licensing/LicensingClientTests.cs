@@ -41,15 +41,23 @@ namespace BloodHound.Tests.Licensing
 	// run has no entry program, so the fixture hands the tests' settings to the library itself.
 	public class LicenseServerFixture : IDisposable
 	{
-		public const int Port = 47801;
-		readonly HttpListener _listener = LicenseServer.Program.Start(Port);
+		// The settings name port 47801; where another test run holds it, the next free one is used.
+		public static int Port = 47801;
+		readonly HttpListener _listener = StartOnFreePort();
+
+		static HttpListener StartOnFreePort()
+		{
+			for (; ; Port++)
+				try { return LicenseServer.Program.Start(Port); }
+				catch (Exception) when (Port < 47820) { }
+		}
 
 		public LicenseServerFixture()
 		{
 			var settings = (ApplicationSettingsBase)typeof(License).Assembly.GetType("PlusManaged.Properties.Settings").GetProperty("Default").GetValue(null);
 			var section = (ClientSettingsSection)ConfigurationManager.GetSection("applicationSettings/PlusManaged.Properties.Settings");
 			foreach (SettingElement setting in section.Settings)
-				settings[setting.Name] = setting.Value.ValueXml.InnerText;
+				settings[setting.Name] = setting.Value.ValueXml.InnerText.Replace(":47801/", ":" + Port + "/");
 		}
 
 		public void Dispose() => _listener.Close();
