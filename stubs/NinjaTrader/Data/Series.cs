@@ -1,5 +1,6 @@
 // Stand-in for the trading platform's data series (not the platform itself): values kept per bar
-// of their owner's primary bars, read and written bars ago, with slots that are not set yet.
+// of their owner's primary bars (or, for the owner's price and time series, of one of its bar
+// series), read and written bars ago, with slots that are not set yet.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -21,18 +22,28 @@ namespace NinjaTrader.Data
     public abstract class Series<T>
     {
         private readonly IndicatorBase owner;
+        private readonly int barsIndex;
         private readonly List<T> values = new List<T>();
         private readonly List<bool> isSet = new List<bool>();
 
-        protected Series(IndicatorBase owner)
+        protected Series(IndicatorBase owner) : this(owner, 0)
+        {
+        }
+
+        /// <summary>
+        /// A series on the owner's bar series barsIndex.
+        /// </summary>
+        internal Series(IndicatorBase owner, int barsIndex)
         {
             this.owner = owner;
+            this.barsIndex = barsIndex;
         }
 
         private int Index(int barsAgo)
         {
             owner.Update();
-            return owner.CurrentBars[0] - barsAgo;
+            int[] currentBars = owner.CurrentBars;
+            return (barsIndex < currentBars.Length ? currentBars[barsIndex] : -1) - barsAgo;
         }
 
         /// <summary>
@@ -96,6 +107,10 @@ namespace NinjaTrader.Data
         {
         }
 
+        internal DataSeries(IndicatorBase owner, int barsIndex) : base(owner, barsIndex)
+        {
+        }
+
         public void Set(int barsAgo, double value)
         {
             this[barsAgo] = value;
@@ -124,6 +139,10 @@ namespace NinjaTrader.Data
     public class DateTimeSeries : Series<DateTime>
     {
         public DateTimeSeries(IndicatorBase owner) : base(owner)
+        {
+        }
+
+        internal DateTimeSeries(IndicatorBase owner, int barsIndex) : base(owner, barsIndex)
         {
         }
     }

@@ -24,6 +24,13 @@ namespace NinjaTrader.Indicator
         private readonly List<Plot> plots = new List<Plot>();
         private readonly List<Line> lines = new List<Line>();
         private readonly List<ColorSeries> plotColors = new List<ColorSeries>();
+        // The prices and times of each bar series, filled as its bars are delivered.
+        private readonly List<DataSeries> opens = new List<DataSeries>();
+        private readonly List<DataSeries> highs = new List<DataSeries>();
+        private readonly List<DataSeries> lows = new List<DataSeries>();
+        private readonly List<DataSeries> closes = new List<DataSeries>();
+        private readonly List<DataSeries> volumes = new List<DataSeries>();
+        private readonly List<DateTimeSeries> times = new List<DateTimeSeries>();
         private readonly Dictionary<string, IDrawObject> drawObjects = new Dictionary<string, IDrawObject>();
         // Every bar of every series, in the order the bars end: (series index, bar index).
         private List<KeyValuePair<int, int>> barOrder = new List<KeyValuePair<int, int>>();
@@ -104,6 +111,17 @@ namespace NinjaTrader.Indicator
         public DateTimeSeries Time { get; }
 
         /// <summary>
+        /// The opens, highs, lows, closes, volumes and end times of each bar series (index as in
+        /// BarsArray), indexed bars ago on that series. Times[0] is Time.
+        /// </summary>
+        public DataSeries[] Opens => opens.ToArray();
+        public DataSeries[] Highs => highs.ToArray();
+        public DataSeries[] Lows => lows.ToArray();
+        public DataSeries[] Closes => closes.ToArray();
+        public DataSeries[] Volumes => volumes.ToArray();
+        public DateTimeSeries[] Times => times.ToArray();
+
+        /// <summary>
         /// The texts drawn and not removed, by tag.
         /// </summary>
         public IEnumerable<IDrawObject> DrawObjects => drawObjects.Values;
@@ -166,8 +184,23 @@ namespace NinjaTrader.Indicator
                 Log("No data for " + instrument + ": only " + Instrument.FullName + " is loaded.", LogLevel.Error);
             else if ((built = Bars.Aggregate(period)) == null)
                 Log("Bars of " + period + " cannot be built from " + Bars.Period + " bars.", LogLevel.Error);
-            barsArray.Add(built ?? new Bars(Instrument, period, new Bar[0]));
+            AddSeries(built ?? new Bars(Instrument, period, new Bar[0]));
+        }
+
+        /// <summary>
+        /// Adds a bar series with its price and time series.
+        /// </summary>
+        private void AddSeries(Bars bars)
+        {
+            int barsIndex = barsArray.Count;
+            barsArray.Add(bars);
             currentBars.Add(-1);
+            opens.Add(new DataSeries(this, barsIndex));
+            highs.Add(new DataSeries(this, barsIndex));
+            lows.Add(new DataSeries(this, barsIndex));
+            closes.Add(new DataSeries(this, barsIndex));
+            volumes.Add(new DataSeries(this, barsIndex));
+            times.Add(barsIndex == 0 ? Time : new DateTimeSeries(this, barsIndex));
         }
 
         public void Log(string message, LogLevel logLevel)
@@ -226,8 +259,13 @@ namespace NinjaTrader.Indicator
         {
             barsArray.Clear();
             currentBars.Clear();
-            barsArray.Add(bars);
-            currentBars.Add(-1);
+            opens.Clear();
+            highs.Clear();
+            lows.Clear();
+            closes.Clear();
+            volumes.Clear();
+            times.Clear();
+            AddSeries(bars);
             Initialize();
             barOrder = Enumerable.Range(0, barsArray.Count)
                 .SelectMany(s => Enumerable.Range(0, barsArray[s].Count).Select(i => new KeyValuePair<int, int>(s, i)))
@@ -258,8 +296,13 @@ namespace NinjaTrader.Indicator
                         barsArray[next.Key].CurrentBar = next.Value;
                     currentBars[next.Key] = next.Value;
                     BarsInProgress = next.Key;
-                    if (next.Key == 0)
-                        Time[0] = Bars.GetTimeEnd(next.Value);
+                    Bar bar = barsArray[next.Key].GetBarData(next.Value);
+                    opens[next.Key][0] = bar.Open;
+                    highs[next.Key][0] = bar.High;
+                    lows[next.Key][0] = bar.Low;
+                    closes[next.Key][0] = bar.Close;
+                    volumes[next.Key][0] = bar.Volume;
+                    times[next.Key][0] = bar.Time;
                     OnBarUpdate(next.Key);
                 }
                 BarsInProgress = 0;
