@@ -1,36 +1,51 @@
-// Example of the platform's part for the indicator: loads a file of 1-minute bars, creates
-// SiBloodHound with a template file (through its TemplateFile property, as the platform does when
-// it restores a chart), runs it over the bars on the platform stand-in and prints, for each bar,
-// its time, the long and short confidence (the short one negative, as plotted) and the signals.
-// Usage: ChartHost.exe <bars.csv> <template.xml>
+// Example of the platform's part for the indicator and the strategy: loads a file of 1-minute bars
+// and a template file, then either
+// - creates SiBloodHound with the template (through its TemplateFile property, as the platform does
+//   when it restores a chart), runs it over the bars on the platform stand-in and prints, for each
+//   bar, its time, the long and short confidence (the short one negative, as plotted) and the
+//   signals; or, with --strategy,
+// - saves an ATM strategy template on the stand-in (1 contract, stop loss 8 ticks, profit target 16
+//   ticks), creates the SiRaven strategy with the template file (BHTemplateFile) and that ATM
+//   template, runs it over the bars and prints each entry and exit as it fills, with the position
+//   after it, and the position at the end.
+// Usage: ChartHost.exe <bars.csv> <template.xml> [--strategy]
 using System;
 using System.IO;
 using System.Linq;
 using NinjaTrader;
+using NinjaTrader.Cbi;
 using NinjaTrader.Data;
 using NinjaTrader.Indicator;
+using NinjaTrader.Strategy;
+using SolraFen.BloodHound;
 
 namespace ChartHost
 {
 	static class Program
 	{
+		const string AtmTemplateName = "ChartHost 8/16";
+
 		static int Main(string[] args)
 		{
-			if (args.Length != 2)
+			if (args.Length < 2 || args.Length > 3 || (args.Length == 3 && args[2] != "--strategy"))
 			{
-				Console.WriteLine("Usage: ChartHost.exe <bars.csv> <template.xml>");
+				Console.WriteLine("Usage: ChartHost.exe <bars.csv> <template.xml> [--strategy]");
 				return 1;
 			}
-			var indicator = new SiBloodHound { TemplateFile = Path.GetFullPath(args[1]) };
+			return args.Length == 3 ? RunStrategy(args[0], Path.GetFullPath(args[1])) : RunIndicator(args[0], Path.GetFullPath(args[1]));
+		}
+
+		static int RunIndicator(string barsFile, string templateFile)
+		{
+			var indicator = new SiBloodHound { TemplateFile = templateFile };
 			// The platform restores the logic chosen on the chart; the template file does not keep
 			// it, so the example chooses the template's first logic.
 			var logic = indicator.Template.LogicTemplates.FirstOrDefault();
 			if (logic != null)
 				indicator.CurrentSelectedLogicID = logic.ID;
-			Console.WriteLine(indicator.Template.Solvers.Count + " solvers: " + string.Join(", ", indicator.Template.Solvers.Select(s => s.Name))
-				+ "; logic: " + (logic != null ? logic.Name : "none (solver average)"));
+			Console.WriteLine(Describe(indicator.Template, logic));
 
-			Runner.Run(indicator, args[0], "SAMPLE", new Period(PeriodType.Minute, 1), null, script =>
+			Runner.Run(indicator, barsFile, "SAMPLE", new Period(PeriodType.Minute, 1), null, script =>
 			{
 				var bloodHound = (SiBloodHound)script;
 				string signals = (bloodHound.LongSignals[0] ? " LONG" : "") + (bloodHound.ShortSignals[0] ? " SHORT" : "");
@@ -38,6 +53,52 @@ namespace ChartHost
 					bloodHound.ConfidenceLong[0], bloodHound.ConfidenceShort[0], signals);
 			});
 			return 0;
+		}
+
+		static int RunStrategy(string barsFile, string templateFile)
+		{
+			var atm = new AtmStrategyTemplate(AtmTemplateName, 1, 8, 16);
+			AtmStrategyTemplate.Save(atm);
+			var strategy = new SiRaven { BHTemplateFile = templateFile, ATMTemplateName = AtmTemplateName };
+			// As for the indicator, the template's first logic gives the signals.
+			var logic = strategy.BloodHoundTemplate.LogicTemplates.FirstOrDefault();
+			if (logic != null)
+				strategy.BloodHoundTemplate.SelectedLogicID = logic.ID;
+			Console.WriteLine(Describe(strategy.BloodHoundTemplate, logic));
+			Console.WriteLine("SiRaven, managed by the ATM template " + atm);
+
+			// The ATM strategies' positions are not the strategy's own, so the position is summed
+			// from the fills, as an account shows it.
+			int printed = 0, position = 0;
+			double average = 0;
+			Runner.Run(strategy, barsFile, "SAMPLE", new Period(PeriodType.Minute, 1), null, script =>
+			{
+				for (; printed < strategy.Executions.Count; printed++)
+				{
+					IExecution fill = strategy.Executions[printed];
+					int signed = fill.MarketPosition == MarketPosition.Long ? fill.Quantity : -fill.Quantity;
+					if (position == 0 || Math.Sign(position) == Math.Sign(signed))
+						average = (average * Math.Abs(position) + fill.Price * fill.Quantity) / (Math.Abs(position) + fill.Quantity);
+					else if (Math.Abs(signed) > Math.Abs(position))
+						average = fill.Price;
+					position += signed;
+					Console.WriteLine("{0:yyyy-MM-dd HH:mm}  {1,-5}  {2,-7}  {3,-4} {4} @ {5:0.00}   position {6}", fill.Time, fill.Name == "Entry" ? "entry" : "exit",
+						fill.Name, fill.MarketPosition == MarketPosition.Long ? "BUY" : "SELL", fill.Quantity, fill.Price, Position(position, average));
+				}
+			});
+			Console.WriteLine("{0} fills; position at the end: {1}", strategy.Executions.Count, Position(position, average));
+			return 0;
+		}
+
+		static string Position(int position, double average)
+		{
+			return position == 0 ? "Flat" : string.Format("{0} {1} @ {2:0.00}", position > 0 ? "Long" : "Short", Math.Abs(position), average);
+		}
+
+		static string Describe(BloodHoundTemplate template, LogicTemplate logic)
+		{
+			return template.Solvers.Count + " solvers: " + string.Join(", ", template.Solvers.Select(s => s.Name))
+				+ "; logic: " + (logic != null ? logic.Name : "none (solver average)");
 		}
 	}
 }

@@ -355,7 +355,7 @@ namespace BloodHound.Tests.Indicator
 		// Reads the indicator as the platform's strategies do, on each of its own bars: the
 		// indicator is added in Initialize and, as the strategy does, told afterwards to evaluate
 		// every logic template.
-		class ReadingStrategy : Strategy
+		class ReadingStrategy : NinjaTrader.Strategy.Strategy
 		{
 			public BloodHoundTemplate Template;
 			public SiBloodHound BloodHound;

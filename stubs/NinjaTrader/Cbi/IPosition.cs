@@ -1,8 +1,15 @@
-// Stand-in for the trading platform's position interface (not the platform itself): a position, only passed through for now.
+// Stand-in for the trading platform's position interface (not the platform itself): a strategy's position.
 namespace NinjaTrader.Cbi
 {
-    /// <summary>Marker for a position.</summary>
+    /// <summary>A position.</summary>
     public interface IPosition
     {
+        MarketPosition MarketPosition { get; }
+
+        /// <summary>The size of the position; 0 when flat.</summary>
+        int Quantity { get; }
+
+        /// <summary>The average entry price; 0 when flat.</summary>
+        double AvgPrice { get; }
     }
 }

@@ -43,10 +43,19 @@ namespace NinjaTrader.Data
     }
 
     /// <summary>
-    /// A change of the market's price. The stand-in plays recorded bars only, so none is raised.
+    /// A change of the market's price. The stand-in plays recorded bars only, so none is raised;
+    /// a host may make one.
     /// </summary>
     public class MarketDataEventArgs : EventArgs
     {
+        public MarketDataEventArgs(MarketDataType marketDataType, double price)
+        {
+            MarketDataType = marketDataType;
+            Price = price;
+        }
+
+        public MarketDataType MarketDataType { get; }
+        public double Price { get; }
     }
 
     /// <summary>
@@ -94,6 +103,51 @@ namespace NinjaTrader.Data
         public int CurrentBar { get; set; } = -1;
 
         public IBar Get(int index) => bars[index];
+
+        private double tickSize;
+
+        /// <summary>
+        /// The price step orders are priced in. The bars carry no tick size, so it is the largest
+        /// step that every open, high, low and close is a whole number of (at most 8 decimals;
+        /// 0.01 when the bars have fewer than two price levels).
+        /// </summary>
+        internal double TickSize
+        {
+            get
+            {
+                if (tickSize == 0)
+                {
+                    var prices = bars.SelectMany(b => new[] { b.Open, b.High, b.Low, b.Close }).ToList();
+                    double scale = 1;
+                    for (int decimals = 0; decimals < 8 && !prices.TrueForAll(p => Math.Abs(p * scale - Math.Round(p * scale)) < 1e-6); decimals++)
+                        scale *= 10;
+                    long steps = 0;
+                    foreach (double price in prices)
+                        steps = Gcd(steps, Math.Abs((long)Math.Round(price * scale) - (long)Math.Round(prices[0] * scale)));
+                    tickSize = steps == 0 ? 0.01 : steps / scale;
+                }
+                return tickSize;
+            }
+        }
+
+        private static long Gcd(long a, long b)
+        {
+            while (b != 0)
+            {
+                long t = a % b;
+                a = b;
+                b = t;
+            }
+            return a;
+        }
+
+        /// <summary>
+        /// The price rounded to the nearest tick.
+        /// </summary>
+        internal double RoundToTick(double price)
+        {
+            return Math.Round(Math.Round(price / TickSize, MidpointRounding.AwayFromZero) * TickSize, 10);
+        }
 
         internal Bar GetBarData(int index) => bars[index];
 

@@ -1,6 +1,6 @@
 // Stand-in for the trading platform's built-in indicators (not the platform itself): the simple
-// moving average, the linear regression slope and the regression channel, by their standard
-// formulas, over the last Period values of their input (fewer on the first bars).
+// moving average, the linear regression slope, the regression channel and the average true range,
+// by their standard formulas, over the last Period values of their input (fewer on the first bars).
 using System;
 using System.Drawing;
 using NinjaTrader.Gui.Chart;
@@ -111,6 +111,31 @@ namespace NinjaTrader.Indicator
             Middle[0] = end;
             Upper[0] = end + Width * deviation;
             Lower[0] = end - Width * deviation;
+        }
+    }
+
+    /// <summary>
+    /// The average true range of the bars: the true range (the bar's range, widened to the close
+    /// before) averaged over the last Period bars by Wilder's smoothing.
+    /// </summary>
+    public class ATR : BuiltInIndicator
+    {
+        protected override void Initialize()
+        {
+            Add(new Plot(Color.Green, PlotStyle.Line, "ATR"));
+        }
+
+        protected override void OnBarUpdate()
+        {
+            Data.Bar bar = Bars.GetBarData(CurrentBar);
+            if (CurrentBar == 0)
+            {
+                Values[0][0] = bar.High - bar.Low;
+                return;
+            }
+            double close = Bars.GetBarData(CurrentBar - 1).Close;
+            double trueRange = Math.Max(bar.High, close) - Math.Min(bar.Low, close);
+            Values[0][0] = ((Length - 1) * Values[0][1] + trueRange) / Length;
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the trading platform's strategy base (not the platform itself): a script like an
-// indicator, whose added indicators are brought up to date before each of its primary bars.
+// indicator, whose added indicators are brought up to date before each of its primary bars, and
+// whose orders (StrategyBase.Orders.cs, StrategyBase.Atm.cs) are filled from the primary bars.
 using System.Collections.Generic;
 using NinjaTrader.Cbi;
 using NinjaTrader.Data;
@@ -7,17 +8,20 @@ using NinjaTrader.Indicator;
 
 namespace NinjaTrader.Strategy
 {
-    public class StrategyBase : IndicatorBase
+    public partial class StrategyBase : IndicatorBase
     {
         private readonly List<IndicatorBase> indicators = new List<IndicatorBase>();
         private int started;
 
         /// <summary>
-        /// Runs the indicator on the strategy's primary bars. It is set up when the strategy's bars
-        /// start, after the strategy has set it up in Initialize.
+        /// Runs the indicator on the strategy's primary bars. It is set up before the strategy's
+        /// next bar (the first when added in Initialize), after the code that added it has set it
+        /// up. Adding an indicator again does nothing.
         /// </summary>
         protected void Add(IndicatorBase indicator)
         {
+            if (indicators.Contains(indicator))
+                return;
             indicator.Strategy = this;
             indicators.Add(indicator);
         }
@@ -34,6 +38,10 @@ namespace NinjaTrader.Strategy
         {
         }
 
+        /// <summary>
+        /// Before each primary bar: sets up the indicators added since, fills the working orders
+        /// that the bar reaches and brings the indicators up to date.
+        /// </summary>
         internal override void OnBarUpdate(int barsInProgress)
         {
             for (; started < indicators.Count; started++)
@@ -42,8 +50,11 @@ namespace NinjaTrader.Strategy
                 indicators[started].SetUp(Bars);
             }
             if (barsInProgress == 0)
+            {
+                FillOrders(Bars.GetBarData(CurrentBar));
                 foreach (IndicatorBase indicator in indicators)
                     indicator.Update();
+            }
             base.OnBarUpdate(barsInProgress);
         }
     }

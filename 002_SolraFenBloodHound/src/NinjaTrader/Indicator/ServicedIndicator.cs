@@ -77,9 +77,9 @@ namespace NinjaTrader.Indicator
         }
 
         /// <summary>
-        /// The services backed by the platform, read from the indicator when called.
+        /// The services backed by the platform, read from the indicator (or strategy) when called.
         /// </summary>
-        private class PlatformServiceProvider : IIndicatorState, IBarData, IInstrumentInfo, IChartInfo, IIndicatorManager, IOutputDataCreator
+        internal class PlatformServiceProvider : IIndicatorState, IBarData, IInstrumentInfo, IChartInfo, IIndicatorManager, IOutputDataCreator
         {
             /// <summary>
             /// The tick size when the bars give none: no bars, or a single price level.
@@ -91,14 +91,14 @@ namespace NinjaTrader.Indicator
             /// </summary>
             private const int MaxTickDecimals = 8;
 
-            private readonly ServicedIndicator _indicator;
+            private readonly IndicatorBase _indicator;
             // The indicators made for the solvers: by owner ID, then by key and bars (Bars compare
             // by identity).
             private readonly Dictionary<int, Dictionary<Tuple<string, Bars>, IndicatorBase>> _dicIndicators = new Dictionary<int, Dictionary<Tuple<string, Bars>, IndicatorBase>>();
             // The tick size derived for each bar series, found once.
             private readonly Dictionary<Bars, double> _dicTickSizes = new Dictionary<Bars, double>();
 
-            public PlatformServiceProvider(ServicedIndicator indicator)
+            public PlatformServiceProvider(IndicatorBase indicator)
             {
                 _indicator = indicator;
             }

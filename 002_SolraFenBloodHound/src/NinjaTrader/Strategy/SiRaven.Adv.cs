@@ -427,6 +427,8 @@ namespace NinjaTrader.Strategy
 											StopLoss, ProfitTarget, TrailStopLoss, MeasurementUnit, ATRPeriod, false, 0, 0);
         }
 
+		ATMStrategySettings IRetrieveSettings<ATMStrategySettings>.GetSettings() { return new ATMStrategySettings(ATMTemplateName); }
+
 		protected override void OnBarUpdate()
 		{				
 			try
@@ -470,7 +472,7 @@ namespace NinjaTrader.Strategy
 				// chart warning.
 				if (EnterOnlyWhenFlat && mp != MarketPosition.Flat || (!HistoricalTradesAllowed && Historical))
 				{
-					if (EnterOnlyWhenFlat && mp != MarketPosition.Flat)
+					if (EnterOnlyWhenFlat && mp != MarketPosition.Flat && (bLong || bShort))
 						strbMsg.AppendFormat("{0} trade ignored due to existing {1} position.", (bLong ? "Long" : "Short"), mp);
 
 					bLong = false;
