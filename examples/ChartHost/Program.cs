@@ -7,14 +7,20 @@
 // - saves an ATM strategy template on the stand-in (1 contract, stop loss 8 ticks, profit target 16
 //   ticks), creates the SiRaven strategy with the template file (BHTemplateFile) and that ATM
 //   template, runs it over the bars and prints each entry and exit as it fills, with the position
-//   after it, and the position at the end.
-// Usage: ChartHost.exe <bars.csv> <template.xml> [--strategy]
+//   after it, and the position at the end; or, with --chart,
+// - shows the stand-in's chart window and runs SiBloodHound with the template on it, as the
+//   platform shows an indicator on a chart: its button, logic picker and live settings window on
+//   the chart's tool strip, the bars delivered one each 10 ms; F5 reloads the indicator (a new one
+//   with the same template and settings), and the window stays until it is closed.
+// Usage: ChartHost.exe <bars.csv> <template.xml> [--strategy | --chart]
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using NinjaTrader;
 using NinjaTrader.Cbi;
 using NinjaTrader.Data;
+using NinjaTrader.Gui.Chart;
 using NinjaTrader.Indicator;
 using NinjaTrader.Strategy;
 using SolraFen.BloodHound;
@@ -25,14 +31,48 @@ namespace ChartHost
 	{
 		const string AtmTemplateName = "ChartHost 8/16";
 
+		[STAThread]
 		static int Main(string[] args)
 		{
-			if (args.Length < 2 || args.Length > 3 || (args.Length == 3 && args[2] != "--strategy"))
+			if (args.Length < 2 || args.Length > 3 || (args.Length == 3 && args[2] != "--strategy" && args[2] != "--chart"))
 			{
-				Console.WriteLine("Usage: ChartHost.exe <bars.csv> <template.xml> [--strategy]");
+				Console.WriteLine("Usage: ChartHost.exe <bars.csv> <template.xml> [--strategy | --chart]");
 				return 1;
 			}
-			return args.Length == 3 ? RunStrategy(args[0], Path.GetFullPath(args[1])) : RunIndicator(args[0], Path.GetFullPath(args[1]));
+			if (args.Length == 3)
+				return args[2] == "--chart" ? RunChart(args[0], Path.GetFullPath(args[1])) : RunStrategy(args[0], Path.GetFullPath(args[1]));
+			return RunIndicator(args[0], Path.GetFullPath(args[1]));
+		}
+
+		static int RunChart(string barsFile, string templateFile)
+		{
+			var first = new SiBloodHound { TemplateFile = templateFile };
+			var logic = first.Template.LogicTemplates.FirstOrDefault();
+			if (logic != null)
+				first.CurrentSelectedLogicID = logic.ID;
+			Console.WriteLine(Describe(first.Template, logic));
+
+			// The platform's reload makes the indicator anew with the chart's settings for it, the
+			// live template among them.
+			SiBloodHound current = null;
+			Func<IndicatorBase> create = () => current = current == null ? first : new SiBloodHound
+			{
+				Template = current.Template, LongThreshold = current.LongThreshold, ShortThreshold = current.ShortThreshold,
+				ConfidenceUseCompare = current.ConfidenceUseCompare, ConfidenceCompareRatio = current.ConfidenceCompareRatio,
+				ShowRacingStripes = current.ShowRacingStripes, PlayAlertSound = current.PlayAlertSound, AlertSound = current.AlertSound
+			};
+			using (var window = new ChartWindow { Text = "Chart - SAMPLE (1 Min)" })
+			{
+				Runner.RunOnChart(create, barsFile, "SAMPLE", new Period(PeriodType.Minute, 1), window, 10, script =>
+				{
+					var bloodHound = (SiBloodHound)script;
+					if (bloodHound.CurrentBar == bloodHound.Bars.Count - 1)
+						Console.WriteLine("{0} bars on the chart; the last, {1:yyyy-MM-dd HH:mm}: long {2:0.000}  short {3:0.000}", bloodHound.CurrentBar + 1,
+							bloodHound.Time[0], bloodHound.ConfidenceLong[0], bloodHound.ConfidenceShort[0]);
+				});
+				Application.Run(window);
+			}
+			return 0;
 		}
 
 		static int RunIndicator(string barsFile, string templateFile)

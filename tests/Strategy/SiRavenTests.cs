@@ -20,7 +20,9 @@ namespace BloodHound.Tests.Strategy
 	// bar i ending at Start + i minutes. Prices are whole, so a tick is 1. The template's solver
 	// judges each bar alone: an up bar (close above open) is a long signal, a down bar a short one.
 	// The stand-in fills market orders at the next bar's open and stops and targets when a bar's
-	// range reaches them; fills are read as "bar name buy|sell price".
+	// range reaches them; fills are read as "bar name buy|sell price". The manual panel test builds
+	// WinForms controls, so the class runs with the other WinForms tests, one at a time.
+	[Collection("licence server")]
 	public class SiRavenTests
 	{
 		static readonly DateTime Start = new DateTime(2024, 1, 2, 10, 0, 0);

@@ -3,8 +3,12 @@
 // (SetUp), then delivers bars by moving their CurrentBar and calling Update, which runs
 // OnBarUpdate for every bar of every series in time order. A script made by another one is set up
 // on the bars it was given and brought up to date whenever it or one of its series is read.
+// As the platform's, its run-time state (bars, series, progress, drawings) and the settings only a
+// script's code makes are hidden from a property grid; fixed texts are painted on the chart that
+// shows the script (ChartControl).
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using NinjaTrader.Cbi;
@@ -64,69 +68,99 @@ namespace NinjaTrader.Indicator
         {
         }
 
+        [Browsable(false)]
         public bool Overlay { get; set; }
+        [Browsable(false)]
         public bool DrawOnPricePanel { get; set; } = true;
+        [Browsable(false)]
         public bool ForceMaximumBarsLookBack256 { get; set; }
         public MaximumBarsLookBack MaximumBarsLookBack { get; set; } = MaximumBarsLookBack.TwoHundredFiftySix;
         public bool CalculateOnBarClose { get; set; } = true;
+        [Browsable(false)]
         public int BarsRequired { get; set; } = 20;
 
+        [Browsable(false)]
         public int BarsInProgress { get; private set; }
 
         /// <summary>
         /// The bar being processed on the series in progress.
         /// </summary>
+        [Browsable(false)]
         public int CurrentBar => currentBars.Count == 0 ? -1 : currentBars[BarsInProgress];
 
         /// <summary>
         /// The bar processed last on each series.
         /// </summary>
+        [Browsable(false)]
         public int[] CurrentBars => currentBars.Count == 0 ? new[] { -1 } : currentBars.ToArray();
 
         /// <summary>
         /// The stand-in plays recorded bars, so every bar is historical and is its own first tick.
         /// </summary>
+        [Browsable(false)]
         public bool Historical { get; internal set; } = true;
+        [Browsable(false)]
         public bool FirstTickOfBar { get; internal set; } = true;
 
+        [Browsable(false)]
         public Bars Bars => barsArray.Count == 0 ? null : barsArray[0];
+        [Browsable(false)]
         public Bars[] BarsArray => barsArray.ToArray();
+        [Browsable(false)]
         public Instrument Instrument => Bars?.Instrument;
+        [Browsable(false)]
         public Period BarsPeriod => Bars?.Period;
+        [Browsable(false)]
         public Period[] BarsPeriods => barsArray.Select(b => b.Period).ToArray();
+        [Browsable(false)]
         public ChartControl ChartControl { get; set; }
+        [Browsable(false)]
         public StrategyBase Strategy { get; internal set; }
 
         /// <summary>
         /// The data a built-in indicator computes on; the closes of its bars when not set.
         /// </summary>
+        [Browsable(false)]
         public IDataSeries Input { get; set; }
 
+        [Browsable(false)]
         public DataSeries[] Values => values.ToArray();
         public Plot[] Plots => plots.ToArray();
         public Line[] Lines => lines.ToArray();
+        [Browsable(false)]
         public ColorSeries[] PlotColors => plotColors.ToArray();
+        [Browsable(false)]
         public ColorSeries BackColorSeries { get; }
+        [Browsable(false)]
         public ColorSeries BackColorAllSeries { get; }
+        [Browsable(false)]
         public DateTimeSeries Time { get; }
 
         /// <summary>
         /// The opens, highs, lows, closes, volumes and end times of each bar series (index as in
         /// BarsArray), indexed bars ago on that series. Times[0] is Time.
         /// </summary>
+        [Browsable(false)]
         public DataSeries[] Opens => opens.ToArray();
+        [Browsable(false)]
         public DataSeries[] Highs => highs.ToArray();
+        [Browsable(false)]
         public DataSeries[] Lows => lows.ToArray();
+        [Browsable(false)]
         public DataSeries[] Closes => closes.ToArray();
+        [Browsable(false)]
         public DataSeries[] Volumes => volumes.ToArray();
+        [Browsable(false)]
         public DateTimeSeries[] Times => times.ToArray();
 
         /// <summary>
         /// The texts drawn and not removed, by tag.
         /// </summary>
+        [Browsable(false)]
         public IEnumerable<IDrawObject> DrawObjects => drawObjects.Values;
 
         // An indicator reads as its first plot.
+        [Browsable(false)]
         public int Count => values[0].Count;
         public bool IsValidPlot(int barIndex) => values[0].IsValidPlot(barIndex);
         public double this[int barsAgo] => values[0][barsAgo];
@@ -218,15 +252,16 @@ namespace NinjaTrader.Indicator
 
         public ITextFixed DrawTextFixed(string tag, string text, TextPosition textPosition, Color textColor, Font font, Color outlineColor, Color areaColor, int areaOpacity)
         {
-            var textFixed = new TextFixed(tag, text, textPosition);
+            var textFixed = new TextFixed(tag, text, textPosition) { TextColor = textColor, Font = font, OutlineColor = outlineColor, AreaColor = areaColor, AreaOpacity = areaOpacity };
             drawObjects[tag] = textFixed;
+            ChartControl?.ChartPanel.Invalidate();
             return textFixed;
         }
 
         public void RemoveDrawObject(IDrawObject drawObject)
         {
-            if (drawObject != null)
-                drawObjects.Remove(drawObject.Tag);
+            if (drawObject != null && drawObjects.Remove(drawObject.Tag))
+                ChartControl?.ChartPanel.Invalidate();
         }
 
         public void TriggerCustomEvent(CustomEvent customEvent, object state)
@@ -329,7 +364,10 @@ namespace NinjaTrader.Indicator
             OnTermination();
         }
 
-        private class TextFixed : ITextFixed
+        /// <summary>
+        /// A fixed text with how it is painted (area opacity 0 to 10, as the platform's).
+        /// </summary>
+        internal class TextFixed : ITextFixed
         {
             public TextFixed(string tag, string text, TextPosition textPosition)
             {
@@ -341,6 +379,11 @@ namespace NinjaTrader.Indicator
             public string Tag { get; }
             public string Text { get; }
             public TextPosition TextPosition { get; }
+            public Color TextColor { get; set; }
+            public Font Font { get; set; }
+            public Color OutlineColor { get; set; }
+            public Color AreaColor { get; set; }
+            public int AreaOpacity { get; set; }
         }
     }
 
