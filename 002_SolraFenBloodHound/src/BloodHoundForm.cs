@@ -385,9 +385,12 @@ namespace SolraFen.BloodHound
 		private void _btnOk_Click(object sender, EventArgs e)
 		{
 			// OK saves without asking once a file name is set; an empty template is never saved or
-			// prompted for.
-			if (!_Data.IsEmpty && (!string.IsNullOrEmpty(_Data.TemplatesFile) || MessageBox.Show(this, Resources.WouldYouLikeToSaveYourBloodHoundTemplate, Resources.SaveTemplate, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes))
+			// prompted for. In live mode closing saves that way, so OK leaves it to closing.
+			if (!_bRunningLiveMode && !_Data.IsEmpty && (!string.IsNullOrEmpty(_Data.TemplatesFile) || MessageBox.Show(this, Resources.WouldYouLikeToSaveYourBloodHoundTemplate, Resources.SaveTemplate, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes))
 				_miSave_Click(sender, e);
+			DialogResult = DialogResult.OK;
+			if (!Modal)
+				Close();
 		}
 
 		private void _ceSolvers_CollectionChanged(object sender, EventArgs e)
@@ -588,8 +591,9 @@ namespace SolraFen.BloodHound
 			foreach (var filename in x)
 			{
 				// The item name holds the path with the working directory removed, and
-				// LoadTemplates adds the directory back when it opens the file.
-				var item_name = filename.Replace(workingdir, "");
+				// LoadTemplates adds the directory back when it opens the file. Under Mono the
+				// files come back with a separator after the directory's own, which goes too.
+				var item_name = filename.Replace(workingdir, "").TrimStart('/', '\\');
 				var MenuDir = new ToolStripButton(item_name, null, OnOpenDirectoryFile)
 				{ Name = item_name };
 				_tsFile.DropDownItems.Add(MenuDir);
@@ -602,6 +606,7 @@ namespace SolraFen.BloodHound
 
 		private void BloodHoundForm_FormClosed(object sender, FormClosedEventArgs e)
 		{
+			BloodHoundLicense.LicenseManager.NotifyLicenseUpdate -= LM_NotifyLicenseUpdate;
 		}
 
 		private void BloodHoundForm_FormClosing(object sender, FormClosingEventArgs e)
@@ -620,6 +625,8 @@ namespace SolraFen.BloodHound
 
 		private void BloodHoundForm_Load(object sender, EventArgs e)
 		{
+			// Subscribed once the form has a window, which LM_NotifyLicenseUpdate invokes on.
+			BloodHoundLicense.LicenseManager.NotifyLicenseUpdate += LM_NotifyLicenseUpdate;
 			UpdateUIFeatures();
 		}
 
@@ -641,6 +648,8 @@ namespace SolraFen.BloodHound
 
 		private void buyNowToolStripMenuItem_Click(object sender, EventArgs e)
 		{
+			var psiBuy = new ProcessStartInfo(BloodHoundLicense.LicenseManager.Configuration.BuyNowLink);
+			Process.Start(psiBuy);
 		}
 
 		private static void CheckForUpdate(bool bNotifyNoUpdate)
@@ -661,7 +670,6 @@ namespace SolraFen.BloodHound
 				// In live mode the form works on the caller's template itself, so every edit is
 				// visible to the running indicator and all access goes through lock (_Data).
 				_Data = source;
-				_pnlCloseButtons.Dock = DockStyle.None;
 				// The solver editor locks on the same object the form and the indicator lock on,
 				// so edits made in the tree are serialized with them.
 				_ceSolvers.SyncObject = _Data;
@@ -738,9 +746,9 @@ namespace SolraFen.BloodHound
 				// close-button panel at index 1 is placed.
 				Controls.SetChildIndex(_BHPlayer, 0);
 				Controls.SetChildIndex(_pnlCloseButtons, 1);
+				// A fixed size, not auto-sized: under Mono an auto-sized form leaves its docked
+				// controls where the designer put them.
 				Size = new Size(535, 320);
-				SetAutoSizeMode(AutoSizeMode.GrowOnly);
-				AutoSize = true;
 				ResumeLayout();
 			}
 
@@ -1311,6 +1319,7 @@ namespace SolraFen.BloodHound
 
 		private void manageLicenseToolStripMenuItem_Click(object sender, EventArgs e)
 		{
+			BloodHoundLicense.LicenseManager.ShowLicenseManagementDialog(this);
 		}
 
 		private void NotifyPropertyChanged(PropertyValueChangedEventArgs e)

@@ -2170,11 +2170,11 @@ namespace SolraFen.BloodHound
         }
         /// <summary>
         /// A deleted node is removed from the orphans. Nodes that are still linked are expected to
-        /// be removed from the tree through OnLinkDestroyed.
+        /// be removed from the tree through OnLinkDestroyed. The result node holds no logic node.
         /// </summary>
         private void OnNodeDeleted(object sender, NodeGraphPanelNodeEventArgs e)
         {
-            if (!_bRebuilding)
+            if (!_bRebuilding && e.Node is ILogicNodeContainer)
             {
                 lock (_Template)
                 {
@@ -2201,7 +2201,8 @@ namespace SolraFen.BloodHound
             {
                 this.LogicNodePropertyChanged(this, e);
             }
-            if (e.ChangedItem.PropertyDescriptor.ComponentType == typeof(ConfidenceSolver) && e.ChangedItem.PropertyDescriptor.Name == nameof(ConfidenceSolver.Name))
+            // A slider's plot colour comes with null arguments: no grid item changed.
+            if (e != null && e.ChangedItem.PropertyDescriptor.ComponentType == typeof(ConfidenceSolver) && e.ChangedItem.PropertyDescriptor.Name == nameof(ConfidenceSolver.Name))
             {
                 this.RebuildSolverMenus();
             }

@@ -59,6 +59,7 @@ namespace SolraFen.BloodHound
         private void _btnCancel_Click(object sender, EventArgs e)
         {
             _bCheckRows = false;
+            DialogResult = DialogResult.Cancel;
         }
 
         /// <summary>
@@ -69,6 +70,7 @@ namespace SolraFen.BloodHound
         {
             ReadRows(_TruthTable);
             _bCheckRows = true;
+            DialogResult = DialogResult.OK;
         }
 
         private void _dgTruthTable_CellValueChanged(object sender, DataGridViewCellEventArgs e)
@@ -164,7 +166,6 @@ namespace SolraFen.BloodHound
             // _btnOK
             // 
             resources.ApplyResources(this._btnOK, "_btnOK");
-            this._btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this._btnOK.Name = "_btnOK";
             this._btnOK.UseVisualStyleBackColor = true;
             this._btnOK.Click += new System.EventHandler(this._btnOK_Click);

@@ -97,11 +97,12 @@ namespace SolraFen.BloodHound
 
 		
 		/// <summary>
-		/// Re-reads all values from the node before repainting.
+		/// Re-reads all values from the node, when there is one, before repainting.
 		/// </summary>
 		public override void Refresh()
 		{
-			UpdateUI();
+			if (_Node != null)
+				UpdateUI();
 
 			base.Refresh();
 		}

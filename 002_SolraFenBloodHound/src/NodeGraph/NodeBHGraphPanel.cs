@@ -210,6 +210,8 @@ namespace SolraFen.BloodHound.NodeGraph {
 			this.AutoScaleDimensions = new SizeF(6F, 13F);
 			this.Name = "NodeBHGraphPanel";
 			this.Size = new Size(1389, 570);
+			this.MouseEnteredNode += new EventHandler<NodeGraphPanelNodeEventArgs>(this.NodeBHGraphPanel_MouseEnteredNode);
+			this.MouseExitNode += new EventHandler<NodeGraphPanelNodeEventArgs>(this.NodeBHGraphPanel_MouseExitNode);
 			this.ResumeLayout(false);
 		}
 

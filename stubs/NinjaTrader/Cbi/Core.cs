@@ -19,7 +19,9 @@ namespace NinjaTrader.Cbi
         {
             get
             {
-                string folder = ConfigurationManager.AppSettings[UserDataDirKey];
+                // Read from the program's configuration file itself: under Mono, once a library's
+                // settings have been loaded, AppSettings no longer sees a test run's .config.
+                string folder = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[UserDataDirKey]?.Value;
                 if (string.IsNullOrWhiteSpace(folder))
                 {
                     string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
