@@ -17,18 +17,13 @@ namespace NinjaTrader.Indicator
     /// </summary>
     public class ServicedIndicator : Indicator, IIndicatorServices
     {
-        private readonly Dictionary<Type, object> _dicServices = new Dictionary<Type, object>();
+        private readonly ServiceRegistry _services;
         private readonly PlatformServiceProvider _platformServices;
 
         public ServicedIndicator()
         {
             _platformServices = new PlatformServiceProvider(this);
-            AddService<IIndicatorState>(_platformServices);
-            AddService<IBarData>(_platformServices);
-            AddService<IInstrumentInfo>(_platformServices);
-            AddService<IChartInfo>(_platformServices);
-            AddService<IIndicatorManager>(_platformServices);
-            AddService<IOutputDataCreator>(_platformServices);
+            _services = new ServiceRegistry(this, _platformServices);
         }
 
         #region IIndicatorServices
@@ -36,34 +31,11 @@ namespace NinjaTrader.Indicator
         /// <summary>
         /// Registers the service for T, replacing one registered before.
         /// </summary>
-        public void AddService<T>(T service)
-        {
-            if (service == null)
-                throw new ArgumentNullException("service");
-            lock (_dicServices)
-            {
-                _dicServices[typeof(T)] = service;
-            }
-        }
+        public void AddService<T>(T service) => _services.Add(service);
 
-        public T GetService<T>()
-        {
-            object service;
-            lock (_dicServices)
-            {
-                if (!_dicServices.TryGetValue(typeof(T), out service))
-                    throw new NotSupportedException(string.Format("{0} offers no {1} service.", GetType().Name, typeof(T).Name));
-            }
-            return (T)service;
-        }
+        public T GetService<T>() => _services.Get<T>();
 
-        public bool SupportsService<T>()
-        {
-            lock (_dicServices)
-            {
-                return _dicServices.ContainsKey(typeof(T));
-            }
-        }
+        public bool SupportsService<T>() => _services.Supports<T>();
 
         #endregion
 
@@ -330,6 +302,56 @@ namespace NinjaTrader.Indicator
             }
 
             #endregion
+        }
+
+        /// <summary>
+        /// The services of an indicator or strategy, by the service's interface type, starting with
+        /// the platform-backed ones.
+        /// </summary>
+        internal class ServiceRegistry
+        {
+            private readonly Dictionary<Type, object> _dicServices = new Dictionary<Type, object>();
+            private readonly object _owner;
+
+            internal ServiceRegistry(object owner, PlatformServiceProvider platformServices)
+            {
+                _owner = owner;
+                Add<IIndicatorState>(platformServices);
+                Add<IBarData>(platformServices);
+                Add<IInstrumentInfo>(platformServices);
+                Add<IChartInfo>(platformServices);
+                Add<IIndicatorManager>(platformServices);
+                Add<IOutputDataCreator>(platformServices);
+            }
+
+            internal void Add<T>(T service)
+            {
+                if (service == null)
+                    throw new ArgumentNullException("service");
+                lock (_dicServices)
+                {
+                    _dicServices[typeof(T)] = service;
+                }
+            }
+
+            internal T Get<T>()
+            {
+                object service;
+                lock (_dicServices)
+                {
+                    if (!_dicServices.TryGetValue(typeof(T), out service))
+                        throw new NotSupportedException(string.Format("{0} offers no {1} service.", _owner.GetType().Name, typeof(T).Name));
+                }
+                return (T)service;
+            }
+
+            internal bool Supports<T>()
+            {
+                lock (_dicServices)
+                {
+                    return _dicServices.ContainsKey(typeof(T));
+                }
+            }
         }
     }
 }

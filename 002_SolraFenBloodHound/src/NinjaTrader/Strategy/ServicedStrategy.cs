@@ -14,18 +14,13 @@ namespace NinjaTrader.Strategy
     /// </summary>
     public class ServicedStrategy : Strategy, IIndicatorServices
     {
-        private readonly Dictionary<Type, object> _dicServices = new Dictionary<Type, object>();
+        private readonly ServicedIndicator.ServiceRegistry _services;
         private readonly ServicedIndicator.PlatformServiceProvider _platformServices;
 
         public ServicedStrategy()
         {
             _platformServices = new ServicedIndicator.PlatformServiceProvider(this);
-            AddService<IIndicatorState>(_platformServices);
-            AddService<IBarData>(_platformServices);
-            AddService<IInstrumentInfo>(_platformServices);
-            AddService<IChartInfo>(_platformServices);
-            AddService<IIndicatorManager>(_platformServices);
-            AddService<IOutputDataCreator>(_platformServices);
+            _services = new ServicedIndicator.ServiceRegistry(this, _platformServices);
         }
 
         #region IIndicatorServices
@@ -33,34 +28,11 @@ namespace NinjaTrader.Strategy
         /// <summary>
         /// Registers the service for T, replacing one registered before.
         /// </summary>
-        public void AddService<T>(T service)
-        {
-            if (service == null)
-                throw new ArgumentNullException("service");
-            lock (_dicServices)
-            {
-                _dicServices[typeof(T)] = service;
-            }
-        }
+        public void AddService<T>(T service) => _services.Add(service);
 
-        public T GetService<T>()
-        {
-            object service;
-            lock (_dicServices)
-            {
-                if (!_dicServices.TryGetValue(typeof(T), out service))
-                    throw new NotSupportedException(string.Format("{0} offers no {1} service.", GetType().Name, typeof(T).Name));
-            }
-            return (T)service;
-        }
+        public T GetService<T>() => _services.Get<T>();
 
-        public bool SupportsService<T>()
-        {
-            lock (_dicServices)
-            {
-                return _dicServices.ContainsKey(typeof(T));
-            }
-        }
+        public bool SupportsService<T>() => _services.Supports<T>();
 
         #endregion
 
